@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Base of every test: a fresh engine (no objects, time at zero) over its own PlayerPrefs file.
+	/// </summary>
+	public abstract class EngineTest : IDisposable
+	{
+		protected readonly string mPrefsFile;
+
+		protected EngineTest()
+		{
+			mPrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".prefs");
+			Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", mPrefsFile);
+			FrameDriver.Reset();
+		}
+
+		/// <summary>
+		/// What a restart does: every object is gone and PlayerPrefs reads its file again.
+		/// </summary>
+		protected void restart()
+		{
+			FrameDriver.Reset();
+		}
+
+		public virtual void Dispose()
+		{
+			FrameDriver.Reset();
+			File.Delete(mPrefsFile);
+		}
+	}
+}
