@@ -15,6 +15,14 @@ public class OptimizedScrollItem : MonoBehaviour
         mIndex = pIndex;
     }
 
+    /// <summary>
+    /// The data index shown, or -1 before the first UpdateContent.
+    /// </summary>
+    public int GetIndex()
+    {
+        return mIndex;
+    }
+
     public virtual void Refresh()
     {
 

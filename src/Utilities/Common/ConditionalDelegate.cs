@@ -1,0 +1,4 @@
+namespace Utilities.Common
+{
+    public delegate bool ConditionalDelegate();
+}
