@@ -115,8 +115,6 @@ public class DataGroup : FunData
 		bool oldCommitMode = isEnableCommit();
 		setCommitEnable(false);
 
-		base.save();
-
 		int cacheSize = mChildList.Count;
 		mChildCount.setValue(cacheSize);
 		mChildCount.save();
@@ -125,6 +123,9 @@ public class DataGroup : FunData
 		{
 			mChildList[i].save();
 		}
+
+		// Last, because clearing the group's own changed flag clears every child's too.
+		base.save();
 
 		if (oldCommitMode)
 		{
