@@ -50,7 +50,8 @@ namespace UnityEngine
 			foreach (var pair in map)
 				if (pair.Key is Component c && !(c is Transform)) copyFields(c, (Component)pair.Value, map);
 			clone.name = src.name + "(Clone)";
-			clone.transform.SetParent(parent, worldPositionStays);
+			clone.transform.SetParent(parent, false);
+			if (worldPositionStays) clone.transform.position = src.transform.position;
 			return (T)map[original];
 		}
 
