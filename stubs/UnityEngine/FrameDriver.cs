@@ -63,8 +63,9 @@ namespace UnityEngine
 		// An app restart: every object destroyed, time back to 0, PlayerPrefs re-read from its file.
 		public static void Reset()
 		{
-			foreach (GameObject go in sObjects.ToArray())
-				if (go.transform.parent == null) Object.Destroy(go);
+			for (int pass = 0; pass < 5 && sObjects.Count > 0; pass++)
+				foreach (GameObject go in sObjects.ToArray())
+					if (go.transform.parent == null) Object.Destroy(go);
 			sObjects.Clear();
 			sBehaviours.Clear();
 			sCoroutines.Clear();
