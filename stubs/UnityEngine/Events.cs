@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Events (UnityAction delegates, UnityEvent) and UnityEngine.EventSystems pointer interfaces.
+// Stand-in for the Unity engine: UnityEngine.Events (UnityAction delegates, UnityEvent), UnityEngine.EventSystems pointer interfaces, UnityEngine.SceneManagement.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
