@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text.Json;
+
+namespace IdleDefense
+{
+/// <summary>
+/// Remote configuration: the Christmas window and a few flags, set from the server's key/values.
+/// </summary>
+public static class GameConfig
+{
+	/// <summary>
+	/// The server's clock; null while unknown. RServer.getCurrentTime once the server client builds.
+	/// </summary>
+	public static Func<DateTime?> serverTime = () => null;
+
+	public static DateTime christmasDateStart = DateTime.MinValue;
+
+	public static DateTime christmasDateEnd = DateTime.MinValue;
+
+	public static string emailTo = string.Empty;
+
+	public static string emailCCTo = string.Empty;
+
+	public static bool enableFabricEvent = true;
+
+	/// <summary>
+	/// Debug switch: RServer appends "p" to its URLs, which breaks every request.
+	/// </summary>
+	public static bool simulateOffline;
+
+	/// <summary>
+	/// True while the server time lies inside the Christmas window; false while it is unknown.
+	/// </summary>
+	public static bool isChristmas()
+	{
+		DateTime? now = serverTime();
+		return now.HasValue && now.Value >= christmasDateStart && now.Value < christmasDateEnd;
+	}
+
+	/// <summary>
+	/// Server-time seconds until the window ends; 0 or less once over or while the time is unknown.
+	/// </summary>
+	public static float getRemainChristmasSeconds()
+	{
+		DateTime? now = serverTime();
+		return now.HasValue ? (float)(christmasDateEnd - now.Value).TotalSeconds : 0f;
+	}
+
+	/// <summary>
+	/// Applies index/getConfigKeyValues: an array of {"key", "value"} (or one object of key: value).
+	/// Unknown keys and unreadable values are ignored.
+	/// </summary>
+	public static void setKeyValues(string pJson)
+	{
+		var values = new Dictionary<string, string>();
+		using (JsonDocument doc = JsonDocument.Parse(pJson))
+		{
+			if (doc.RootElement.ValueKind == JsonValueKind.Array)
+			{
+				foreach (JsonElement e in doc.RootElement.EnumerateArray())
+				{
+					values[e.GetProperty("key").GetString()] = text(e.GetProperty("value"));
+				}
+			}
+			else
+			{
+				foreach (JsonProperty p in doc.RootElement.EnumerateObject())
+				{
+					values[p.Name] = text(p.Value);
+				}
+			}
+		}
+
+		foreach (var kv in values)
+		{
+			DateTime date;
+			bool isDate = DateTime.TryParse(kv.Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
+			switch (kv.Key)
+			{
+				case "christmas_date_start":
+					if (isDate) christmasDateStart = date;
+					break;
+				case "christmas_date_end":
+					if (isDate) christmasDateEnd = date;
+					break;
+				case "email_to":
+					emailTo = kv.Value;
+					break;
+				case "cc_to":
+					emailCCTo = kv.Value;
+					break;
+				case "enable_fabric_event":
+					enableFabricEvent = kv.Value == "1" || kv.Value.ToLowerInvariant() == "true";
+					break;
+			}
+		}
+	}
+
+	private static string text(JsonElement pValue)
+	{
+		return pValue.ValueKind == JsonValueKind.String ? pValue.GetString() : pValue.GetRawText();
+	}
+}
+}

@@ -1,0 +1,342 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using ralderix;
+
+namespace IdleDefense
+{
+/// <summary>
+/// One store pack: its reward, price texts, bonus rewards inside a time window, and a purchase
+/// limit. The saved value is how often it was bought.
+/// </summary>
+public class ShopItemData : IntegerData
+{
+	/// <summary>
+	/// Lang id of the name; 0 or less for none.
+	/// </summary>
+	public int idName;
+	public string iconName;
+	public string iapPackage;
+	public string displayPrice;
+	public string storeNonDiscountPrice;
+	public bool isOnSale;
+	public bool siloUpgrade;
+	public int rewardType;
+	public float rewardAmount;
+	public int rewardId;
+	/// <summary>
+	/// Given with the reward while inside [bonusStart, bonusEnd); bonusEnd is also the expiry.
+	/// </summary>
+	public List<RewardWillShow> bonusRewards = new List<RewardWillShow>();
+	public DateTime bonusStart;
+	public DateTime bonusEnd;
+	/// <summary>
+	/// Purchases allowed; 0 for no limit.
+	/// </summary>
+	public int limit;
+
+	public ShopItemData(int pId) : base(pId)
+	{
+	}
+
+	public Sprite getIcon() { return BaseData.sprite(iconName); }
+
+	public bool isSiloUpgrade() { return siloUpgrade; }
+
+	/// <summary>
+	/// Inside the bonus window; false while the time is unknown.
+	/// </summary>
+	public bool isGoodTime(DateTime? pNow)
+	{
+		return pNow.HasValue && pNow.Value >= bonusStart && pNow.Value < bonusEnd;
+	}
+
+	/// <summary>
+	/// Seconds until the bonus window ends.
+	/// </summary>
+	public double getLeftTimeExpiration(DateTime pNow)
+	{
+		return (bonusEnd - pNow).TotalSeconds;
+	}
+
+	public bool hasBonus
+	{
+		get { return getBonusAmount() > 0 && isGoodTime(GameConfig.serverTime()); }
+	}
+
+	/// <summary>
+	/// The bonus of that reward type (by default the pack's own), whatever the time.
+	/// </summary>
+	public float getBonusAmount(int pRewardType = -1)
+	{
+		int type = pRewardType < 0 ? rewardType : pRewardType;
+		float total = 0;
+		foreach (RewardWillShow bonus in bonusRewards)
+		{
+			if (bonus.rewardType == type)
+			{
+				total += bonus.rewardAmount;
+			}
+		}
+
+		return total;
+	}
+
+	/// <summary>
+	/// The reward amount, plus the bonus inside the window.
+	/// </summary>
+	public float getAmount(DateTime? pNow)
+	{
+		return rewardAmount + (isGoodTime(pNow) ? getBonusAmount() : 0);
+	}
+
+	/// <summary>
+	/// The purchase limit is used up.
+	/// </summary>
+	public bool outOfDeal()
+	{
+		return limit > 0 && getValue() >= limit;
+	}
+
+	/// <summary>
+	/// What a paid purchase does (GamePayment calls it): grants the reward and, inside the window,
+	/// the other bonus rewards; counts the purchase and raises PurchasedShopItemEvent.
+	/// </summary>
+	public virtual void grant(DateTime? pNow)
+	{
+		LogicGeneral.collectRewards(rewardType, getAmount(pNow), rewardId, false, null, true, false);
+		if (isGoodTime(pNow))
+		{
+			foreach (RewardWillShow bonus in bonusRewards)
+			{
+				if (bonus.rewardType != rewardType)
+				{
+					LogicGeneral.collectRewards(bonus.rewardType, bonus.rewardAmount, bonus.rewardId, false, null, true, false);
+				}
+			}
+		}
+
+		addValue(1);
+		save();
+		RGame.raiseEvent(new PurchasedShopItemEvent { itemData = this });
+	}
+}
+
+/// <summary>
+/// A bundle: contents given with the main reward every time, and onPurchasedEvent after a grant.
+/// </summary>
+public class ShopPackageData : ShopItemData
+{
+	public List<RewardWillShow> contents = new List<RewardWillShow>();
+
+	/// <summary>
+	/// A plain delegate, so the payment layer may also raise it.
+	/// </summary>
+	public Action onPurchasedEvent;
+
+	public ShopPackageData(int pId) : base(pId)
+	{
+	}
+
+	public override void grant(DateTime? pNow)
+	{
+		foreach (RewardWillShow reward in contents)
+		{
+			LogicGeneral.collectRewards(reward.rewardType, reward.rewardAmount, reward.rewardId, false, null, true, false);
+		}
+
+		base.grant(pNow);
+		onPurchasedEvent?.Invoke();
+	}
+}
+
+public class ShopItemsGroup : DataGroup
+{
+	public const int STARTER_PACK_ID = 10;
+
+	public ShopItemsGroup() : base(11)
+	{
+		foreach (ShopItemData item in BaseData.shopItems())
+		{
+			addData(item);
+		}
+	}
+
+	/// <summary>
+	/// Plain packs whose reward is gems.
+	/// </summary>
+	public List<ShopItemData> getGemPacks()
+	{
+		return find(i => !(i is ShopPackageData) && !i.siloUpgrade && i.rewardType == LogicGeneral.REWARD_GEM);
+	}
+
+	public List<ShopItemData> getSiloUpgradePacks()
+	{
+		return find(i => i.siloUpgrade);
+	}
+
+	/// <summary>
+	/// The starter pack while it is not bought; null also while the time is unknown.
+	/// </summary>
+	public ShopPackageData getStarterPack(DateTime? pNow)
+	{
+		ShopPackageData pack = getLimitedPackById(STARTER_PACK_ID);
+		return pNow.HasValue && pack != null && !pack.outOfDeal() ? pack : null;
+	}
+
+	/// <summary>
+	/// A bundle by id (pack 4 unlocks skin 108); null when unknown.
+	/// </summary>
+	public ShopPackageData getLimitedPackById(int pId)
+	{
+		return getDataById<ShopPackageData>(pId);
+	}
+
+	/// <summary>
+	/// The pack sold as this store product; null when unknown.
+	/// </summary>
+	public ShopItemData getByIapPackage(string pIapPackage)
+	{
+		return find(i => i.iapPackage == pIapPackage).Find(i => true);
+	}
+
+	private List<ShopItemData> find(Predicate<ShopItemData> pMatch)
+	{
+		var list = new List<ShopItemData>();
+		foreach (FunData child in getChildDatas())
+		{
+			if (pMatch((ShopItemData)child))
+			{
+				list.Add((ShopItemData)child);
+			}
+		}
+
+		return list;
+	}
+}
+
+/// <summary>
+/// Equipment offered in the daily offers.
+/// </summary>
+public class ItemAtt
+{
+	public int id;
+	public string name;
+	public Rarity rarity;
+	public int price;
+
+	public Sprite getIcon() { return BaseData.sprite("item_" + id); }
+}
+
+/// <summary>
+/// A power-up in stock: 0 speed, 1 skill, 2 damage, 3 gold card, 4 x2 gold. durationMinutes is how
+/// long it lasts (a gold card's: the minutes of offline gold it pays).
+/// </summary>
+public class PowerUpData : IntegerData
+{
+	public readonly int type;
+	public readonly int durationMinutes;
+
+	public PowerUpData(int pId, int pType, int pDurationMinutes) : base(pId)
+	{
+		type = pType;
+		durationMinutes = pDurationMinutes;
+	}
+
+	public int getPowerUpType() { return type; }
+
+	public int getQuantityInStock() { return getValue(); }
+
+	public void addToStock(int pQuantity)
+	{
+		addValue(pQuantity);
+		save();
+	}
+
+	public Sprite getIcon() { return BaseData.sprite("powerup_" + getId()); }
+}
+
+public class PowerUpGroup : DataGroup
+{
+	public PowerUpGroup() : base(12)
+	{
+		foreach (int[] p in BaseData.POWER_UPS)
+		{
+			addData(new PowerUpData(p[0], p[1], p[2]));
+		}
+	}
+
+	public List<PowerUpData> getPowerupByType(int pType)
+	{
+		var list = new List<PowerUpData>();
+		foreach (FunData child in getChildDatas())
+		{
+			if (((PowerUpData)child).type == pType)
+			{
+				list.Add((PowerUpData)child);
+			}
+		}
+
+		return list;
+	}
+}
+
+/// <summary>
+/// Daily offers: hero cards in slots (with the cards bought per slot today) and equipment. They
+/// are drawn again each new day, which raises UpdateDailyOffersEvent.
+/// </summary>
+public class DailyOfferGroup : DataGroup
+{
+	public const int CHARACTER_OFFERS = 3;
+
+	private readonly IntArrayString mCharacterIds = IntArrayString.create(0, 0);
+	private readonly IntArrayString mBuyCounts = IntArrayString.create(1, 0);
+	private readonly IntArrayString mItemIds = IntArrayString.create(2, 0);
+
+	public DailyOfferGroup() : base(13)
+	{
+		addData(mCharacterIds);
+		addData(mBuyCounts);
+		addData(mItemIds);
+	}
+
+	public int countCharacterOffers() { return mCharacterIds.getTotalValues(); }
+
+	public int getCharacterId(int pSlot) { return mCharacterIds.getValueAt(pSlot); }
+
+	public int countItemOffers() { return mItemIds.getTotalValues(); }
+
+	public int getItemId(int pSlot) { return mItemIds.getValueAt(pSlot); }
+
+	public int getCharacterBuyCount(int pSlot) { return mBuyCounts.getValueAt(pSlot); }
+
+	public void addCharacterBuyCount(int pSlot, int pQuantity)
+	{
+		mBuyCounts.setValueAt(pSlot, getCharacterBuyCount(pSlot) + pQuantity);
+		save();
+	}
+
+	/// <summary>
+	/// Draws CHARACTER_OFFERS different heroes and one item, with no cards bought yet.
+	/// </summary>
+	internal void regenerate()
+	{
+		var random = new System.Random();
+		var heroes = new List<FunData>(GameData.getInstance().getAlliesGroup().getChildDatas());
+		mCharacterIds.clearValue();
+		mBuyCounts.clearValue();
+		mItemIds.clearValue();
+		for (int i = 0; i < CHARACTER_OFFERS && heroes.Count > 0; i++)
+		{
+			int pick = random.Next(heroes.Count);
+			mCharacterIds.addValue(heroes[pick].getId());
+			mBuyCounts.addValue(0);
+			heroes.RemoveAt(pick);
+		}
+
+		mItemIds.addValue(BaseData.ITEMS[random.Next(BaseData.ITEMS.Length)].id);
+		save();
+		RGame.raiseEvent(new UpdateDailyOffersEvent());
+	}
+}
+}
