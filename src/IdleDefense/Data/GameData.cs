@@ -76,6 +76,11 @@ public class GameData : DataGroup
 	/// </summary>
 	public static GameData newInstance()
 	{
+		if (mInstance != null)
+		{
+			mInstance.playTrackingGroup.stopDailyTimer();
+		}
+
 		mInstance = new GameData();
 		mInstance.playTrackingGroup.checkNewDay(now());
 		mInstance.playTrackingGroup.getDailyTimerTask();

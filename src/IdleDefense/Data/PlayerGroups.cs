@@ -310,6 +310,14 @@ public class PlayTrackingGroup : DataGroup
 		return mDailyTimerTask;
 	}
 
+	internal void stopDailyTimer()
+	{
+		if (mDailyTimerTask != null)
+		{
+			mDailyTimerTask.cancel();
+		}
+	}
+
 	internal void checkNewDay(DateTime pNow)
 	{
 		int today = (int)(pNow.Date.Ticks / TimeSpan.TicksPerDay);
