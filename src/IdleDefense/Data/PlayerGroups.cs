@@ -321,7 +321,8 @@ public class PlayTrackingGroup : DataGroup
 	internal void checkNewDay(DateTime pNow)
 	{
 		int today = (int)(pNow.Date.Ticks / TimeSpan.TicksPerDay);
-		if (today == mLastDay.getValue())
+		// A clock that went back (or the same day) counts no new day.
+		if (today <= mLastDay.getValue())
 		{
 			return;
 		}
