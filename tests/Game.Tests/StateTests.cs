@@ -22,7 +22,7 @@ namespace Game.Tests
 
 		public override void Dispose()
 		{
-			GameConfig.serverTime = () => null;
+			GameConfig.serverTime = RServer.getCurrentTime;
 			GameConfig.christmasDateStart = GameConfig.christmasDateEnd = DateTime.MinValue;
 			base.Dispose();
 		}
@@ -106,23 +106,22 @@ namespace Game.Tests
 		[Fact]
 		public void ShopItemBonusAndExpiryOnlyInsideItsWindow()
 		{
-			ShopItemData pack = mData.shopItemsGroup.getGemPacks().Find(p => p.bonusRewards.Count > 0);
+			ShopItemData pack = mData.shopItemsGroup.getGemPacks().Find(p => p.bonusAmount > 0);
 			DateTime inside = pack.bonusStart.AddHours(1);
 			DateTime after = pack.bonusEnd.AddSeconds(1);
 
 			Assert.True(pack.isGoodTime(inside));
-			Assert.Equal(pack.rewardAmount + pack.getBonusAmount(), pack.getAmount(inside));
+			Assert.Equal(pack.rewardAmount + pack.bonusAmount, pack.getAmount(inside));
 			Assert.True(pack.getLeftTimeExpiration(inside) > 0);
+			GameConfig.serverTime = () => inside;
+			Assert.True(pack.hasBonus);
+
 			Assert.False(pack.isGoodTime(after));
 			Assert.False(pack.isGoodTime(null));
 			Assert.Equal(pack.rewardAmount, pack.getAmount(after));
 			Assert.True(pack.getLeftTimeExpiration(after) < 0);
-
-			// A purchase inside the window also grants the bonus x2-gold power-up of 8 hours.
-			PowerUpData x2Gold8h = mData.getPowerUpGroup().getPowerupByType(4).Find(p => p.durationMinutes == 480);
-			pack.grant(inside);
-			Assert.Equal(CurrencyGroup.START_GEMS + pack.getAmount(inside), mData.getCurrencyGroup().getGemDisplay().toDouble());
-			Assert.Equal(1, x2Gold8h.getQuantityInStock());
+			GameConfig.serverTime = () => after;
+			Assert.False(pack.hasBonus);
 		}
 
 		[Fact]

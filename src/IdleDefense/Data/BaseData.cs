@@ -97,18 +97,17 @@ public static class BaseData
 			new ShopItemData(2) { idName = 2, iconName = "gems_2", iapPackage = "idledefense.gems2", displayPrice = "$4.99",
 				storeNonDiscountPrice = "$6.99", isOnSale = true, rewardType = 1, rewardAmount = 550 },
 			new ShopItemData(3) { idName = 3, iconName = "gems_3", iapPackage = "idledefense.gems3", displayPrice = "$9.99",
-				rewardType = 1, rewardAmount = 1200, bonusStart = start, bonusEnd = end,
-				bonusRewards = { new RewardWillShow(1, 300, 0, 0), new RewardWillShow(14, 480, 4, 0) } },
+				rewardType = 1, rewardAmount = 1200, bonusAmount = 300, bonusStart = start, bonusEnd = end,
+				bonusRewards = { new RewardWillShow(14, 480, 4, 0) } },
 			new ShopPackageData(4) { idName = 4, iconName = "pack_4", iapPackage = "idledefense.winterbundle", displayPrice = "$2.99",
-				rewardType = 7, rewardAmount = 1, rewardId = 108, limit = 1, contents = { new RewardWillShow(1, 300, 0, 0) } },
+				rewardType = 7, rewardAmount = 1, rewardId = 108, limit = 1 },
 			new ShopItemData(5) { idName = 5, iconName = "silo_1", iapPackage = "idledefense.silo1", displayPrice = "$1.99",
 				siloUpgrade = true, rewardType = 8, rewardAmount = 1 },
 			new ShopItemData(6) { idName = 6, iconName = "silo_2", iapPackage = "idledefense.silo2", displayPrice = "$3.99",
 				siloUpgrade = true, rewardType = 8, rewardAmount = 2 },
 			new ShopPackageData(10) { idName = 10, iconName = "pack_starter", iapPackage = "idledefense.starter", displayPrice = "$1.99",
 				storeNonDiscountPrice = "$5.99", isOnSale = true, rewardType = 1, rewardAmount = 500, limit = 1,
-				bonusStart = start, bonusEnd = end, bonusRewards = { new RewardWillShow(14, 60, 4, 0) },
-				contents = { new RewardWillShow(2, 10, 3, 0) } },
+				bonusStart = start, bonusEnd = end, bonusRewards = { new RewardWillShow(14, 60, 4, 0), new RewardWillShow(2, 10, 3, 0) } },
 		};
 	}
 

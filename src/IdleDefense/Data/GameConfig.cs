@@ -11,9 +11,9 @@ namespace IdleDefense
 public static class GameConfig
 {
 	/// <summary>
-	/// The server's clock; null while unknown. RServer.getCurrentTime once the server client builds.
+	/// The server's clock (null while unknown); tests may put another clock here.
 	/// </summary>
-	public static Func<DateTime?> serverTime = () => null;
+	public static Func<DateTime?> serverTime = RServer.getCurrentTime;
 
 	public static DateTime christmasDateStart = DateTime.MinValue;
 

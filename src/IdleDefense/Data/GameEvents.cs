@@ -72,10 +72,19 @@ public class ItemNotificationEvent : GameEvent
 }
 
 /// <summary>
-/// A store pack was bought and granted (ShopItemData.grant).
+/// A store pack was bought and granted (GamePayment).
 /// </summary>
 public class PurchasedShopItemEvent : GameEvent
 {
 	public ShopItemData itemData;
+
+	public PurchasedShopItemEvent()
+	{
+	}
+
+	public PurchasedShopItemEvent(ShopItemData pItemData)
+	{
+		itemData = pItemData;
+	}
 }
 }

@@ -6,8 +6,8 @@ using ralderix;
 namespace IdleDefense
 {
 /// <summary>
-/// One store pack: its reward, price texts, bonus rewards inside a time window, and a purchase
-/// limit. The saved value is how often it was bought.
+/// One store pack: its reward, price texts, a bonus inside a time window, and a purchase limit.
+/// The saved value is how often it was bought. GamePayment grants a paid pack.
 /// </summary>
 public class ShopItemData : IntegerData
 {
@@ -25,8 +25,10 @@ public class ShopItemData : IntegerData
 	public float rewardAmount;
 	public int rewardId;
 	/// <summary>
-	/// Given with the reward while inside [bonusStart, bonusEnd); bonusEnd is also the expiry.
+	/// Inside [bonusStart, bonusEnd) the pack gives bonusAmount more of its own reward and the
+	/// bonusRewards (other types) too. bonusEnd is also the pack's expiry.
 	/// </summary>
+	public float bonusAmount;
 	public List<RewardWillShow> bonusRewards = new List<RewardWillShow>();
 	public DateTime bonusStart;
 	public DateTime bonusEnd;
@@ -59,9 +61,12 @@ public class ShopItemData : IntegerData
 		return (bonusEnd - pNow).TotalSeconds;
 	}
 
+	/// <summary>
+	/// The pack has a bonus and the server time is inside its window.
+	/// </summary>
 	public bool hasBonus
 	{
-		get { return getBonusAmount() > 0 && isGoodTime(GameConfig.serverTime()); }
+		get { return (bonusAmount > 0 || bonusRewards.Count > 0) && isGoodTime(GameConfig.serverTime()); }
 	}
 
 	/// <summary>
@@ -70,7 +75,7 @@ public class ShopItemData : IntegerData
 	public float getBonusAmount(int pRewardType = -1)
 	{
 		int type = pRewardType < 0 ? rewardType : pRewardType;
-		float total = 0;
+		float total = type == rewardType ? bonusAmount : 0;
 		foreach (RewardWillShow bonus in bonusRewards)
 		{
 			if (bonus.rewardType == type)
@@ -99,53 +104,28 @@ public class ShopItemData : IntegerData
 	}
 
 	/// <summary>
-	/// What a paid purchase does (GamePayment calls it): grants the reward and, inside the window,
-	/// the other bonus rewards; counts the purchase and raises PurchasedShopItemEvent.
+	/// Counts a granted purchase.
 	/// </summary>
-	public virtual void grant(DateTime? pNow)
+	public void addPurchased()
 	{
-		LogicGeneral.collectRewards(rewardType, getAmount(pNow), rewardId, false, null, true, false);
-		if (isGoodTime(pNow))
-		{
-			foreach (RewardWillShow bonus in bonusRewards)
-			{
-				if (bonus.rewardType != rewardType)
-				{
-					LogicGeneral.collectRewards(bonus.rewardType, bonus.rewardAmount, bonus.rewardId, false, null, true, false);
-				}
-			}
-		}
-
 		addValue(1);
 		save();
-		RGame.raiseEvent(new PurchasedShopItemEvent { itemData = this });
 	}
 }
 
 /// <summary>
-/// A bundle: contents given with the main reward every time, and onPurchasedEvent after a grant.
+/// A bundle (the starter pack, limited packs); raisePurchased runs onPurchasedEvent once granted.
 /// </summary>
 public class ShopPackageData : ShopItemData
 {
-	public List<RewardWillShow> contents = new List<RewardWillShow>();
-
-	/// <summary>
-	/// A plain delegate, so the payment layer may also raise it.
-	/// </summary>
-	public Action onPurchasedEvent;
+	public event Action onPurchasedEvent;
 
 	public ShopPackageData(int pId) : base(pId)
 	{
 	}
 
-	public override void grant(DateTime? pNow)
+	public void raisePurchased()
 	{
-		foreach (RewardWillShow reward in contents)
-		{
-			LogicGeneral.collectRewards(reward.rewardType, reward.rewardAmount, reward.rewardId, false, null, true, false);
-		}
-
-		base.grant(pNow);
 		onPurchasedEvent?.Invoke();
 	}
 }
@@ -195,9 +175,17 @@ public class ShopItemsGroup : DataGroup
 	/// <summary>
 	/// The pack sold as this store product; null when unknown.
 	/// </summary>
-	public ShopItemData getByIapPackage(string pIapPackage)
+	public ShopItemData getItemByIapPackage(string pIapPackage)
 	{
 		return find(i => i.iapPackage == pIapPackage).Find(i => true);
+	}
+
+	/// <summary>
+	/// The bundle this pack is, or null for a plain pack.
+	/// </summary>
+	public ShopPackageData getPackageOf(ShopItemData pItem)
+	{
+		return pItem as ShopPackageData;
 	}
 
 	private List<ShopItemData> find(Predicate<ShopItemData> pMatch)
