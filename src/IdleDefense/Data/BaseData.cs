@@ -122,9 +122,9 @@ public static class BaseData
 
 	public static readonly ItemAtt[] ITEMS =
 	{
-		new ItemAtt { id = 1, name = "Iron Sword", rarity = Rarity.NORMAL, price = 50 },
-		new ItemAtt { id = 2, name = "Crystal Staff", rarity = Rarity.RARE, price = 120 },
-		new ItemAtt { id = 3, name = "Dragon Scale", rarity = Rarity.EPIC, price = 300 },
+		new ItemAtt { id = 1, name = "Iron Sword", rarity = Rarity.NORMAL },
+		new ItemAtt { id = 2, name = "Crystal Staff", rarity = Rarity.RARE },
+		new ItemAtt { id = 3, name = "Dragon Scale", rarity = Rarity.EPIC },
 	};
 
 	/// <summary>
@@ -137,7 +137,7 @@ public static class BaseData
 
 	public static readonly CrossPromoteApp CROSS_PROMOTE_APP = new CrossPromoteApp
 	{
-		appName = "Idle Heroes Arena", storeUrl = "market://details?id=idle.heroes.arena", iconName = "app_arena",
+		appName = "Idle Heroes Arena", storeUrl = "market://details?id=idle.heroes.arena",
 	};
 }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 using ralderix;
 
 namespace IdleDefense
@@ -14,8 +13,6 @@ public class BossReward
 	public int rewardType;
 	public int rewardId;
 	public float rewardAmount;
-
-	public bool isReached(float pRemainHpPercent) { return pRemainHpPercent <= hpPercent; }
 }
 
 /// <summary>
@@ -154,9 +151,6 @@ public class CrossPromoteApp
 {
 	public string appName;
 	public string storeUrl;
-	public string iconName;
-
-	public Sprite getIcon() { return BaseData.sprite(iconName); }
 }
 
 public class CrossPromoteGroup

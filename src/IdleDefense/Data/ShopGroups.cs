@@ -211,9 +211,6 @@ public class ItemAtt
 	public int id;
 	public string name;
 	public Rarity rarity;
-	public int price;
-
-	public Sprite getIcon() { return BaseData.sprite("item_" + id); }
 }
 
 /// <summary>
@@ -240,8 +237,6 @@ public class PowerUpData : IntegerData
 		addValue(pQuantity);
 		save();
 	}
-
-	public Sprite getIcon() { return BaseData.sprite("powerup_" + getId()); }
 }
 
 public class PowerUpGroup : DataGroup
