@@ -11,7 +11,7 @@ namespace IdleDefense{
 
     public class RServer {
 
-        public const string URL_MAIN                                = "http://203.0.113.10/semi_heroes_frontend";
+        public static readonly string URL_MAIN                      = Environment.GetEnvironmentVariable("SERVER_URL") ?? "http://203.0.113.10/semi_heroes_frontend";
 
         public const string URL_CHECK_GIFT_CODE                     = "player/checkGiftCode";
         public const string URL_CLAIM_GIFT_CODE                     = "player/claimGiftCode";

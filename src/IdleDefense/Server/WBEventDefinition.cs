@@ -1,0 +1,14 @@
+namespace IdleDefense
+{
+	/// <summary>
+	/// A world-boss event as the server describes it; the field names are its JSON keys.
+	/// </summary>
+	[System.Serializable]
+	public class WBEventDefinition
+	{
+		public int id_event;
+		public string name;
+		public string start_date;
+		public string end_date;
+	}
+}
