@@ -1,14 +1,12 @@
 namespace IdleDefense
 {
 	/// <summary>
-	/// A world-boss event as the server describes it; the field names are its JSON keys.
+	/// A world-boss event as the server describes it; the field names are its JSON keys (the
+	/// server also sends name and dates, which nothing reads).
 	/// </summary>
 	[System.Serializable]
 	public class WBEventDefinition
 	{
 		public int id_event;
-		public string name;
-		public string start_date;
-		public string end_date;
 	}
 }
