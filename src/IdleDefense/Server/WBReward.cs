@@ -9,5 +9,6 @@ namespace IdleDefense.Server
 		public int reward_type;
 		public float reward_amount;
 		public int reward_id;
+		public int id_reward_group;
 	}
 }
