@@ -14,15 +14,6 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Reversible and comma-free, as OneKeyDataSaver needs; stands in until GameEncryption lands.
-	/// </summary>
-	class Base64Encryption : IDataEncryption
-	{
-		public string encryptValue(string pValue) { return Convert.ToBase64String(Encoding.UTF8.GetBytes(pValue)); }
-		public string decryptValue(string pValue) { return Encoding.UTF8.GetString(Convert.FromBase64String(pValue)); }
-	}
-
-	/// <summary>
 	/// The framework's data, events, timers and helpers.
 	/// </summary>
 	public class FrameworkTests : EngineTest
@@ -84,7 +75,7 @@ namespace Game.Tests
 		[InlineData(true)]
 		public void valuesSavedByKeySurviveARestart(bool pEncrypted)
 		{
-			IDataEncryption wEnc = pEncrypted ? new Base64Encryption() : null;
+			IDataEncryption wEnc = pEncrypted ? new IdleDefense.GameEncryption(new byte[8]) : null;
 			new Record(PrefDataSaver.create(wEnc)).fill();
 
 			restart();
@@ -97,7 +88,7 @@ namespace Game.Tests
 		[Fact]
 		public void oneKeySaverWritesTheCompactLayout()
 		{
-			IDataEncryption wEnc = new Base64Encryption();
+			IDataEncryption wEnc = new IdleDefense.GameEncryption(new byte[8]);
 			OneKeyDataSaver wSaver = OneKeyDataSaver.create("save", PrefFileData.create());
 			wSaver.setDataEncryption(wEnc);
 			new Record(wSaver).fill();
@@ -117,7 +108,7 @@ namespace Game.Tests
 		[Fact]
 		public void oneKeySaverRewritesTheOldJsonLayoutCompact()
 		{
-			IDataEncryption wEnc = new Base64Encryption();
+			IDataEncryption wEnc = new IdleDefense.GameEncryption(new byte[8]);
 			string wPair = "{{\"a\":\"{0}\",\"b\":\"{1}\"}}";
 			string wOld = "{\"data\":[" + string.Format(wPair, wEnc.encryptValue("rec.4"), wEnc.encryptValue("Bob")) + ","
 				+ string.Format(wPair, wEnc.encryptValue("rec.1"), wEnc.encryptValue("0,12")) + "]}";
