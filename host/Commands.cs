@@ -1,0 +1,92 @@
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	/// <summary>
+	/// What a player does and sees, by object path (names from the root joined by '/').
+	/// </summary>
+	public static class Commands
+	{
+		public static GameObject find(GameObject root, string path)
+		{
+			Transform t = root.transform;
+			if (!string.IsNullOrEmpty(path))
+			{
+				foreach (string name in path.Split('/'))
+				{
+					t = child(t, name);
+					if (t == null) return null;
+				}
+			}
+			return t.gameObject;
+		}
+
+		/// <summary>
+		/// Presses the button at path as a tap would: only when it is shown and live.
+		/// </summary>
+		public static bool click(GameObject root, string path)
+		{
+			GameObject go = find(root, path);
+			Button button = go == null ? null : go.GetComponent<Button>();
+			if (button == null || !isLive(button)) return false;
+			button.onClick.Invoke();
+			return true;
+		}
+
+		/// <summary>
+		/// The active objects under path, one a line: texts, live or greyed buttons, image sprites and fills.
+		/// </summary>
+		public static string print(GameObject root, string path = null)
+		{
+			GameObject go = find(root, path);
+			if (go == null) return "nothing at " + path + "\n";
+			StringBuilder sb = new StringBuilder();
+			print(go.transform, 0, sb);
+			return sb.Length == 0 ? path + " is not shown\n" : sb.ToString();
+		}
+
+		public static bool isLive(Button pButton)
+		{
+			if (!pButton.gameObject.activeInHierarchy || !pButton.enabled || !pButton.interactable) return false;
+			for (Transform t = pButton.transform; t != null; t = t.parent)
+			{
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
+				if (group != null && !group.interactable) return false;
+			}
+			return true;
+		}
+
+		static Transform child(Transform pParent, string pName)
+		{
+			for (int i = 0; i < pParent.childCount; i++)
+			{
+				if (pParent.GetChild(i).name == pName) return pParent.GetChild(i);
+			}
+			return null;
+		}
+
+		static void print(Transform t, int pDepth, StringBuilder sb)
+		{
+			if (!t.gameObject.activeSelf) return;
+			sb.Append(' ', pDepth * 2).Append(t.name);
+			Text text = t.GetComponent<Text>();
+			if (text != null && text.enabled) sb.Append(" \"").Append(text.text).Append('"');
+			Button button = t.GetComponent<Button>();
+			if (button != null) sb.Append(isLive(button) ? " [button]" : " [button off]");
+			Image image = t.GetComponent<Image>();
+			if (image != null && image.enabled)
+			{
+				if (image.sprite != null) sb.Append(" <").Append(image.sprite.name).Append('>');
+				if (image.fillAmount < 1f) sb.Append(" fill ").Append(image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+			}
+			sb.Append('\n');
+			for (int i = 0; i < t.childCount; i++)
+			{
+				print(t.GetChild(i), pDepth + 1, sb);
+			}
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace IdleDefense
+{
+	public class CommonConfig
+	{
+		public enum ButtonType
+		{
+			GreenButtonB,
+			PurpleButtonB
+		}
+	}
+
+	/// <summary>
+	/// Looks of a button: normal or greyed (greyed also stops taps), and a style's sprite.
+	/// </summary>
+	public static class ButtonExtensions
+	{
+		public static void SwitchButtonColor(this Button pButton, bool pNormalLook)
+		{
+			pButton.interactable = pNormalLook;
+			Image image = pButton.GetComponent<Image>();
+			if (image) image.color = pNormalLook ? Color.white : Color.grey;
+		}
+
+		public static void SwitchButton(this Button pButton, CommonConfig.ButtonType pStyle)
+		{
+			Image image = pButton.GetComponent<Image>();
+			if (image) image.sprite = SpritesCollection.instance.GetCommonIcon(pStyle.ToString());
+			pButton.SwitchButtonColor(true);
+		}
+	}
+}

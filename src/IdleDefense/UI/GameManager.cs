@@ -1,0 +1,83 @@
+using System;
+using ralderix;
+using UnityEngine;
+
+namespace IdleDefense
+{
+	/// <summary>
+	/// The game's bootstrap. Its start makes RGame, loads the save, initializes MenuUI's panels
+	/// and the HUD, then offers the Christmas and starter-pack shortcuts once the server time is known.
+	/// </summary>
+	public class GameManager : MonoBehaviour
+	{
+		public static GameManager instance;
+
+		[SerializeField]
+		GameUI mGameUI;
+
+		// Chance in percent that the start offers the starter pack.
+		[SerializeField]
+		float mShowStarterPackPercent = 100f;
+
+		// 0 is the normal idle game; any other value is a boss session.
+		int mGameMode;
+
+		public int currentStage
+		{
+			get
+			{
+				return LogicGeneral.calcStage(GameData.getInstance().getGamePlayGroup().getCurrentWave());
+			}
+		}
+
+		void Awake()
+		{
+			instance = this;
+		}
+
+		void Start()
+		{
+			RGame.newInstance();
+			GameData.newInstance();
+			MenuUI.instance.initializePanels();
+			mGameUI.initialize();
+
+			// Both shortcuts read the server time, which is null until the first getDate answers.
+			if (RServer.getCurrentTime().HasValue)
+			{
+				showStartShortcuts();
+			}
+			else
+			{
+				RServer.onReceivedServerTime += onReceivedServerTime;
+			}
+		}
+
+		void OnDestroy()
+		{
+			RServer.onReceivedServerTime -= onReceivedServerTime;
+		}
+
+		public void startGame(int pMode)
+		{
+			mGameMode = pMode;
+		}
+
+		public int getCurrentGameMode()
+		{
+			return mGameMode;
+		}
+
+		void onReceivedServerTime(DateTime pTime)
+		{
+			RServer.onReceivedServerTime -= onReceivedServerTime;
+			showStartShortcuts();
+		}
+
+		void showStartShortcuts()
+		{
+			mGameUI.ShowChristmasNotification();
+			mGameUI.checkToShowStarterPackButton(mShowStarterPackPercent);
+		}
+	}
+}
