@@ -1,0 +1,9 @@
+namespace IdleDefense
+{
+	/// <summary>
+	/// Named by StorePanel.customFX, which nothing assigns or reads.
+	/// </summary>
+	public class CustomFX
+	{
+	}
+}
