@@ -3,7 +3,7 @@ using UnityEngine;
 namespace IdleDefense
 {
 	/// <summary>
-	/// The game's sound clips, one per KEY. The scene fills mClips in KEY order.
+	/// The game's sound clips, one per KEY. The scene fills clips in KEY order.
 	/// </summary>
 	public class SoundsCollection : MonoBehaviour
 	{
@@ -16,7 +16,7 @@ namespace IdleDefense
 
 		public static SoundsCollection instance;
 
-		[SerializeField] AudioClip[] mClips;
+		public AudioClip[] clips;
 
 		void Awake()
 		{
@@ -26,7 +26,7 @@ namespace IdleDefense
 		public AudioClip getClip(KEY pKey)
 		{
 			int index = (int)pKey;
-			return (mClips != null && index < mClips.Length) ? mClips[index] : null;
+			return (clips != null && index < clips.Length) ? clips[index] : null;
 		}
 	}
 }
