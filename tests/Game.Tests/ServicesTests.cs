@@ -41,19 +41,18 @@ namespace Game.Tests
 		{
 			BillingService.answerPaid = true;
 			ShopPackageData pack = GameData.getInstance().shopItemsGroup.getLimitedPackById(4);
-			ShopItemData item = pack.itemData;
 			int purchasedEvents = 0, packEvents = 0;
-			RGame.addListener<PurchasedShopItemEvent>(e => { Assert.Same(item, e.itemData); purchasedEvents++; });
-			pack.onPurchasedEvent += () => packEvents++;
-			double gemsBefore = gems();
+			RGame.addListener<PurchasedShopItemEvent>(e => { Assert.Same(pack, e.itemData); purchasedEvents++; });
+			pack.onPurchasedEvent += () => { Assert.True(skin108().unlocked); packEvents++; };
 
 			bool succeeded;
-			Assert.Equal(item.iapPackage, buyPack(item, out succeeded));
+			Assert.Equal(pack.iapPackage, buyPack(pack, out succeeded));
 
 			Assert.True(succeeded);
+			Assert.True(skin108().unlocked);
+			Assert.True(pack.outOfDeal());
 			Assert.Equal(1, purchasedEvents);
 			Assert.Equal(1, packEvents);
-			Assert.True(gems() > gemsBefore);
 		}
 
 		[Fact]
@@ -63,19 +62,20 @@ namespace Game.Tests
 			int events = 0;
 			RGame.addListener<PurchasedShopItemEvent>(e => events++);
 			pack.onPurchasedEvent += () => events++;
-			double gemsBefore = gems();
 
 			bool succeeded;
-			buyPack(pack.itemData, out succeeded);
+			buyPack(pack, out succeeded);
 
 			Assert.False(succeeded);
+			Assert.False(skin108().unlocked);
+			Assert.False(pack.outOfDeal());
 			Assert.Equal(0, events);
-			Assert.Equal(gemsBefore, gems());
 		}
 
-		private static double gems()
+		// Pack 4's reward.
+		private static SkinData skin108()
 		{
-			return GameData.getInstance().getCurrencyGroup().getGemDisplay().toDouble();
+			return GameData.getInstance().skinsGroup.getDataById<SkinData>(108);
 		}
 
 		[Fact]

@@ -34,17 +34,18 @@ namespace IdleDefense
 		}
 
 		/// <summary>
-		/// Grants the base reward, plus the bonus amount and bonus rewards while the pack has a
-		/// bonus, then tells the listeners (the pack's own event after the general one).
+		/// Grants the reward, plus its bonus amount and the bonus rewards inside the bonus window,
+		/// counts the purchase, then tells the listeners (the bundle's own event after the general
+		/// one). The screens play their own effects.
 		/// </summary>
 		private void grant(ShopItemData pItem)
 		{
-			float amount = pItem.rewardAmount + (pItem.hasBonus ? pItem.getBonusAmount() : 0f);
-			LogicGeneral.collectRewards(pItem.rewardType, amount, pItem.rewardId, false, null, false, false);
-			if (pItem.hasBonus)
+			bool bonus = pItem.hasBonus;
+			LogicGeneral.collectRewardsFixedFX(pItem.rewardType, pItem.rewardAmount + (bonus ? pItem.bonusAmount : 0f), pItem.rewardId, true);
+			if (bonus)
 			{
-				foreach (var bonus in pItem.bonusRewards)
-					LogicGeneral.collectRewards(bonus.rewardType, bonus.rewardAmount, bonus.rewardId, false, null, false, false);
+				foreach (var reward in pItem.bonusRewards)
+					LogicGeneral.collectRewardsFixedFX(reward.rewardType, reward.rewardAmount, reward.rewardId, true);
 			}
 			pItem.addPurchased();
 			RGame.raiseEvent(new PurchasedShopItemEvent(pItem));
