@@ -18,8 +18,9 @@ namespace Host
 		{
 			GameObject root = node("Scene", null, false);
 			Transform prefabs = node("Prefabs", root.transform, false).transform;
-			buildCollections(root.transform, prefabs);
+			add<CameraRenderer>("Camera", root.transform);
 			Transform canvas = node("Canvas", root.transform).transform;
+			buildCollections(canvas, prefabs);
 			GameUI hud = buildHud(canvas);
 			MenuUI menu = add<MenuUI>("Menu", canvas);
 			buildPanels(menu, prefabs);
@@ -116,13 +117,18 @@ namespace Host
 			return h;
 		}
 
-		static void buildCollections(Transform root, Transform prefabs)
+		// Canvas effects are cloned under the collections, so they sit on the canvas.
+		static void buildCollections(Transform canvas, Transform prefabs)
 		{
-			GameObject collections = node("Collections", root);
+			GameObject collections = node("Collections", canvas);
 			collections.AddComponent<SpritesCollection>();
 			collections.AddComponent<AssetsCollection>();
 			PrefabCollection prefabCollection = collections.AddComponent<PrefabCollection>();
 			prefabCollection.upgradeAlliesEffect = add<ParticleSystem>("UpgradeFX", prefabs);
+			prefabCollection.gemEffect = node("GemFX", prefabs);
+			text("Amount", prefabCollection.gemEffect.transform);
+			prefabCollection.starEffect = node("StarFX", prefabs);
+			prefabCollection.rankUpEffect = node("RankUpFX", prefabs);
 			string[] effects = { "DamageText", "CritText", "GoldText", "HealText", "MissText" };
 			Text[] texts = new Text[effects.Length];
 			for (int i = 0; i < effects.Length; i++)
@@ -130,7 +136,6 @@ namespace Host
 				texts[i] = text(effects[i], prefabs);
 			}
 			set(prefabCollection, "mEffectTexts", texts);
-			add<CameraRenderer>("Camera", root);
 		}
 
 		static GameUI buildHud(Transform canvas)
