@@ -21,7 +21,7 @@ namespace IdleDefense
 		{
 			pButton.interactable = pNormalLook;
 			Image image = pButton.GetComponent<Image>();
-			if (image) image.color = pNormalLook ? Color.white : Color.grey;
+			if (image) image.color = pNormalLook ? Color.white : new Color(0.5f, 0.5f, 0.5f, 1f);
 		}
 
 		public static void SwitchButton(this Button pButton, CommonConfig.ButtonType pStyle)
