@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace IdleDefense
+{
+	/// <summary>
+	/// Daily-offer card of one piece of equipment.
+	/// </summary>
+	public class EquipmentShopItem : MonoBehaviour
+	{
+		ItemAtt mItem;
+		int mOfferSlot;
+
+		public void setData(ItemAtt pItem, int pOfferSlot)
+		{
+			mItem = pItem;
+			mOfferSlot = pOfferSlot;
+		}
+	}
+}
