@@ -1,4 +1,6 @@
+using System.Reflection;
 using Host;
+using IdleDefense;
 using UnityEngine;
 
 namespace Game.Tests
@@ -41,6 +43,9 @@ namespace Game.Tests
 
 		void start()
 		{
+			// A new process has not asked the server for its time yet.
+			typeof(RServer).GetField("mStartSeverTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			typeof(RServer).GetField("mCheckingDate", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			mScene = SceneBuilder.build();
 			FrameDriver.Step();
 		}

@@ -1,0 +1,341 @@
+using System;
+using System.Linq;
+using IdleDefense;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The start, the HUD, menus and small widgets, through the scene the host builds.
+	/// </summary>
+	public class HudTests : SceneTest
+	{
+		GameUI hud
+		{
+			get { return find("Canvas/HUD").GetComponent<GameUI>(); }
+		}
+
+		GameData data
+		{
+			get { return GameData.getInstance(); }
+		}
+
+		const string BUTTONS = "Canvas/HUD/Buttons/";
+		const string SHORTCUTS = "Canvas/HUD/Shortcuts/";
+
+		string text(string pPath)
+		{
+			return find(pPath).GetComponent<Text>().text;
+		}
+
+		bool shown(string pPath)
+		{
+			return find(pPath).activeInHierarchy;
+		}
+
+		[Fact]
+		public void startShowsTheSavedGoldAndGemsAndASecondStartKeepsThem()
+		{
+			data.getCurrencyGroup().addGem(25);
+			data.getCurrencyGroup().addGold(new ralderix.BigNumberAlpha(1500));
+			wait(0.1f);
+			Assert.Equal("75", text("Canvas/HUD/Currency/Gems"));
+			string gold = text("Canvas/HUD/Currency/Gold");
+			Assert.NotEqual("0", gold);
+
+			restartScene();
+
+			Assert.Equal("75", text("Canvas/HUD/Currency/Gems"));
+			Assert.Equal(gold, text("Canvas/HUD/Currency/Gold"));
+		}
+
+		[Fact]
+		public void hudButtonsOpenTheirPanelsAndAPanelHidesTheOtherPanels()
+		{
+			Assert.True(click(BUTTONS + "Store"));
+			Assert.True(shown("Canvas/StorePanel"));
+			Assert.True(click(BUTTONS + "Objectives"));
+			Assert.True(shown("Canvas/Menu/Objectives"));
+			Assert.False(shown("Canvas/StorePanel"));
+			Assert.True(click(BUTTONS + "Settings"));
+			Assert.True(shown("Canvas/Menu/Settings"));
+			Assert.True(click("Canvas/Menu/Settings/Close"));
+			Assert.False(MenuUI.instance.isThereAnyPanelActive());
+		}
+
+		[Fact]
+		public void heroesAndArtifactsStayGreyedUntilTheirTutorialOrStage()
+		{
+			Assert.False(click(BUTTONS + "Heroes"));
+			Assert.False(click(BUTTONS + "Artifacts"));
+
+			data.tutGroup.startTutorial(2);
+			data.getGamePlayGroup().setCurrentWave(399);
+
+			Assert.True(click(BUTTONS + "Heroes"));
+			Assert.True(shown("Canvas/Menu/Heroes"));
+			Assert.True(click(BUTTONS + "Artifacts"));
+			Assert.True(shown("Canvas/Menu/Artifacts"));
+		}
+
+		[Fact]
+		public void challengeOpensTheBossPanelInTheIdleGameAndTheQuitPanelInABossSession()
+		{
+			Assert.True(click(BUTTONS + "Challenge"));
+			Assert.True(MenuUI.instance.bossPanel.gameObject.activeSelf);
+
+			GameManager.instance.startGame(1);
+			Assert.True(click(BUTTONS + "Challenge"));
+			Assert.True(shown("Canvas/Menu/QuitSession"));
+		}
+
+		[Fact]
+		public void badgesFollowTheEventsAndClearWhenTheirPanelOpens()
+		{
+			data.getAlliesGroup().getCharacterById(2).collectCard(1000);
+			ralderix.RGame.raiseEvent(new FinishedObjectiveEvent());
+			data.getGamePlayGroup().setCurrentWave(399);
+			ralderix.RGame.raiseEvent(new EndOfDayEvent { totalDay = 2 });
+			foreach (string button in new[] { "Heroes", "Objectives", "Artifacts", "Store" })
+			{
+				Assert.True(shown(BUTTONS + button + "/Badge"), button);
+			}
+
+			click(BUTTONS + "Artifacts");
+			click(BUTTONS + "Store");
+			click(BUTTONS + "Objectives");
+			data.getGamePlayGroup().resetToBegin();
+			foreach (string button in new[] { "Heroes", "Objectives", "Artifacts", "Store" })
+			{
+				Assert.False(shown(BUTTONS + button + "/Badge"), button);
+			}
+		}
+
+		[Fact]
+		public void closingTheObjectivesChecksAgainForClaimableObjectives()
+		{
+			data.getAlliesGroup().getCharacterById(2).collectCard(1000);
+			click(BUTTONS + "Objectives");
+			Assert.False(shown(BUTTONS + "Objectives/Badge"));
+			click("Canvas/Menu/Objectives/Close");
+			Assert.True(shown(BUTTONS + "Objectives/Badge"));
+		}
+
+		[Fact]
+		public void theFirstDayRaisesNoStoreBadge()
+		{
+			ralderix.RGame.raiseEvent(new EndOfDayEvent { totalDay = 1 });
+			Assert.False(shown(BUTTONS + "Store/Badge"));
+		}
+
+		[Fact]
+		public void theArtifactBadgeIsRaisedOnceHoweverOftenTheStageIsCrossed()
+		{
+			data.getGamePlayGroup().setCurrentWave(399);
+			click(BUTTONS + "Artifacts");
+			data.getGamePlayGroup().setCurrentWave(409);
+			Assert.False(shown(BUTTONS + "Artifacts/Badge"));
+		}
+
+		[Fact]
+		public void aSavedStagePastTheThresholdEnablesArtifactsAtTheNextStart()
+		{
+			data.getGamePlayGroup().setCurrentWave(399);
+			restartScene();
+			Assert.True(click(BUTTONS + "Artifacts"));
+		}
+
+		[Fact]
+		public void shortcutsShowAtMostTwoAndTheStarterPackPopupOpensOncePerDay()
+		{
+			GameServer.ServerHost server = new GameServer.ServerHost();
+			server.Start(ServerAddress.port);
+			try
+			{
+				foreach (int tutorial in new[] { 0, 1, 8 }) data.tutGroup.completeTutorial(tutorial);
+				restartScene();
+				stepUntil(() => shown("Canvas/SpecialPackPopup"));
+				Assert.True(shown(SHORTCUTS + "Christmas"));
+				Assert.False(shown(SHORTCUTS + "SpecialPack"));
+				int count = new[] { "Christmas", "Casino", "AdShortcut", "SpecialPack" }.Count(s => shown(SHORTCUTS + s));
+				Assert.True(count <= 2);
+
+				restartScene();
+				stepUntil(() => RServer.getCurrentTime().HasValue);
+				wait(1f);
+				Assert.False(shown("Canvas/SpecialPackPopup"));
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void theCasinoShortcutShowsAtTheNextPollOnceTutorialEightIsDone()
+		{
+			data.tutGroup.completeTutorial(8);
+			Assert.False(shown(SHORTCUTS + "Casino"));
+			wait(30.5f);
+			Assert.True(shown(SHORTCUTS + "Casino"));
+			Assert.True(click(SHORTCUTS + "Casino"));
+			Assert.True(shown("Canvas/Menu/Casino"));
+		}
+
+		[Fact]
+		public void floatingTextsRiseAndReturnToTheirPool()
+		{
+			Transform fx = find("Canvas/HUD/FX").transform;
+			hud.obtainDmgText(new ralderix.BigNumberAlpha(1500), Vector3.zero);
+			Text damage = fx.GetComponentInChildren<Text>();
+			Assert.Equal(new ralderix.BigNumberAlpha(1500).GetKKKString(), damage.text);
+			wait(0.8f);
+			Assert.True(damage.transform.position.y > 0.2f);
+			Assert.False(damage.gameObject.activeSelf);
+
+			hud.obtainDmgText(new ralderix.BigNumberAlpha(7), Vector3.zero);
+			hud.obtainGoldText(new ralderix.BigNumberAlpha(7), Vector3.zero);
+			hud.obtainHealText(new ralderix.BigNumberAlpha(7), Vector3.zero);
+			hud.obtainCritText("CRIT", Vector3.zero);
+			hud.obtainMissText(Vector3.zero);
+			Assert.True(damage.gameObject.activeSelf);
+			Assert.Equal(5, texts(fx).Count(t => t.gameObject.activeSelf));
+			hud.freeTextEffects();
+			Assert.Equal(0, texts(fx).Count(t => t.gameObject.activeSelf));
+		}
+
+		[Fact]
+		public void noFloatingTextWhileAPanelIsOpen()
+		{
+			click(BUTTONS + "Settings");
+			hud.obtainGoldText(new ralderix.BigNumberAlpha(5), Vector3.zero);
+			Assert.Empty(texts(find("Canvas/HUD/FX").transform));
+		}
+
+		[Fact]
+		public void theUpgradeEffectReusesItsSevenInstancesAndTowerBarsFill()
+		{
+			for (int i = 0; i < 9; i++) hud.playUpgradeFX(new Vector3(i, 0, 0));
+			ParticleSystem[] effects = particles(find("Canvas/HUD/FX").transform);
+			Assert.Equal(7, effects.Length);
+			Assert.All(effects, e => Assert.True(e.gameObject.activeSelf));
+			wait(1.5f);
+			Assert.All(effects, e => Assert.False(e.gameObject.activeSelf));
+
+			hud.setTowerHP(0.4f, true);
+			hud.setTowerHP(0.7f, false);
+			Assert.Equal(0.4f, find("Canvas/HUD/AllyHP").GetComponent<Image>().fillAmount);
+			Assert.Equal(0.7f, find("Canvas/HUD/EnemyHP").GetComponent<Image>().fillAmount);
+		}
+
+		[Fact]
+		public void theDailyGiftIsLockedBeforeStageTwentyAndOpensTheCheckInAfter()
+		{
+			click(BUTTONS + "Settings");
+			Assert.Equal("Unlock at stage 20", text("Canvas/Menu/Settings/DailyGift/Message"));
+			Assert.False(click("Canvas/Menu/Settings/DailyGift/Open"));
+
+			data.getGamePlayGroup().setCurrentWave(190);
+			click("Canvas/Menu/Settings/Close");
+			click(BUTTONS + "Settings");
+			wait(0.1f);
+			Assert.Equal("Daily Gift", text("Canvas/Menu/Settings/DailyGift/Message"));
+			Assert.True(click("Canvas/Menu/Settings/DailyGift/Open"));
+			Assert.True(shown("Canvas/Menu/CheckIn"));
+			Assert.True(shown("Canvas/Menu/Settings"));
+		}
+
+		[Fact]
+		public void popUpHeaderShowsItsHubsRefreshesThemAndItsCloseButtonClosesTheScene()
+		{
+			const string HEADER = "Canvas/Menu/Artifacts/Header/";
+			data.getGamePlayGroup().setCurrentWave(399);
+			click(BUTTONS + "Artifacts");
+			Assert.Equal("ARTIFACTS", text(HEADER + "Title"));
+			Assert.Equal(2, find(HEADER + "Hubs").transform.childCount);
+
+			data.getCurrencyGroup().addGem(10);
+			click(HEADER + "Close");
+			Assert.False(shown("Canvas/Menu/Artifacts"));
+			click(BUTTONS + "Artifacts");
+			Assert.Equal("60", find(HEADER + "Hubs").transform.GetChild(1).GetComponentInChildren<Text>().text);
+		}
+
+		[Fact]
+		public void aRewardAppearsBusyThenIdlesWithItsStarsAndStopAllFXClearsTheRankUpEffect()
+		{
+			AnimatedRewardDisplay display = find("Canvas/RewardDisplay").GetComponent<AnimatedRewardDisplay>();
+			display.show(SpritesCollection.instance.GetCommonIcon("iconGem"), 3, 7);
+			Assert.False(display.isAvailable());
+			Assert.Equal("x3", text("Canvas/RewardDisplay/Quantity"));
+			StarViewer stars = display.GetComponentInChildren<StarViewer>();
+			Assert.Equal(2, stars.getStarVisible());
+			Assert.Equal("iconStar2", stars.firstStar.sprite.name);
+			wait(1.1f);
+			Assert.True(display.isAvailable());
+
+			display.playRankUpFx();
+			GameObject starFX = find("Canvas/Collections/StarFX(Clone)");
+			Assert.True(starFX.activeSelf);
+			display.stopAllFX();
+			Assert.False(starFX.activeSelf);
+		}
+
+		[Fact]
+		public void formatStarKeepsOnlyTheSlotsAtTheHighestCount()
+		{
+			Assert.Equal(new byte[] { 2, 2, 0, 0, 0 }, StarViewer.formatStar(7));
+			Assert.Equal(new byte[] { 1, 1, 1, 1, 1 }, StarViewer.formatStar(5));
+			Assert.Equal(new byte[5], StarViewer.formatStar(-1));
+		}
+
+		[Fact]
+		public void aPopupShownWhenFreeWaitsForTheOpenPanelToClose()
+		{
+			MenuUI menu = MenuUI.instance;
+			click(BUTTONS + "Settings");
+			menu.mustWaitForNoPanel = true;
+			menu.showPanelWhenFree(menu.checkinRewardPanel);
+			wait(0.1f);
+			Assert.False(shown("Canvas/Menu/CheckIn"));
+			click("Canvas/Menu/Settings/Close");
+			wait(0.1f);
+			Assert.True(shown("Canvas/Menu/CheckIn"));
+			Assert.False(menu.mustWaitForNoPanel);
+		}
+
+		[Fact]
+		public void theServerErrorPopupCallsBackOnceWhenClosed()
+		{
+			int closed = 0;
+			SuperUI.instance.showServerErrorPopup("No connection", () => closed++, "CONNECTION ERROR", 700f, 460f);
+			Assert.Equal("CONNECTION ERROR", text("Canvas/SuperUI/ServerError/Title"));
+			Assert.True(click("Canvas/SuperUI/ServerError/Close"));
+			Assert.False(click("Canvas/SuperUI/ServerError/Close"));
+			Assert.Equal(1, closed);
+		}
+
+		static Text[] texts(Transform pParent)
+		{
+			return Enumerable.Range(0, pParent.childCount).Select(i => pParent.GetChild(i).GetComponent<Text>()).Where(t => t != null).ToArray();
+		}
+
+		static ParticleSystem[] particles(Transform pParent)
+		{
+			return Enumerable.Range(0, pParent.childCount).Select(i => pParent.GetChild(i).GetComponent<ParticleSystem>()).Where(p => p != null).ToArray();
+		}
+
+		// Frames with a moment of real time each, for answers of the server stand-in.
+		static void stepUntil(Func<bool> pDone)
+		{
+			for (int i = 0; i < 300 && !pDone(); i++)
+			{
+				FrameDriver.Step();
+				System.Threading.Thread.Sleep(2);
+			}
+			Assert.True(pDone());
+		}
+	}
+}
