@@ -13,7 +13,7 @@ namespace Host
 		{
 			Transform t = menu.transform;
 			menu.bossPanel = panel<BossPanel>("Boss", t);
-			int bosses = new BossFightManager().getBosses().Count;
+			int bosses = BaseData.bosses().Count;
 			var cards = new List<SoloBossInfoShow>();
 			for (int i = 0; i < bosses; i++)
 			{
