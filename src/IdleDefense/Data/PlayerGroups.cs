@@ -310,10 +310,19 @@ public class PlayTrackingGroup : DataGroup
 		return mDailyTimerTask;
 	}
 
+	internal void stopDailyTimer()
+	{
+		if (mDailyTimerTask != null)
+		{
+			mDailyTimerTask.cancel();
+		}
+	}
+
 	internal void checkNewDay(DateTime pNow)
 	{
 		int today = (int)(pNow.Date.Ticks / TimeSpan.TicksPerDay);
-		if (today == mLastDay.getValue())
+		// A clock that went back (or the same day) counts no new day.
+		if (today <= mLastDay.getValue())
 		{
 			return;
 		}
