@@ -22,7 +22,7 @@ namespace IdleDefense
 			return LeanTween.value(0f, 1f, pDuration)
 				.setOnUpdate((float pVal) =>
 				{
-					pImg.color = new Color(color.r, color.g, color.b, 1f - Mathf.Abs(2f * pVal - 1f));
+					pImg.color = new Color(color.r, color.g, color.b, 1f - Math.Abs(2f * pVal - 1f));
 				})
 				.setOnComplete(() =>
 				{
