@@ -14,18 +14,19 @@ namespace Host
 	{
 		static partial void buildStore(Transform canvas, MenuUI menu)
 		{
-			menu.storePanel = buildStorePanel(canvas);
-			menu.specialPackPopup = buildPackPopup("SpecialPackPopup", canvas);
-			menu.piggyDealPopup = buildPackPopup("PiggyDealPopup", canvas);
-			menu.purchaseCharacterPopup = buildCharacterPopup(canvas);
-			menu.skinManagerPanel = buildSkinPanel(canvas);
+			Transform t = menu.transform;
+			menu.storePanel = buildStorePanel(t);
+			menu.specialPackPopup = buildPackPopup("SpecialPackPopup", t);
+			menu.piggyDealPopup = buildPackPopup("PiggyDealPopup", t);
+			menu.purchaseCharacterPopup = buildCharacterPopup(t);
+			menu.skinManagerPanel = buildSkinPanel(t);
 		}
 
-		static StorePanel buildStorePanel(Transform canvas)
+		static StorePanel buildStorePanel(Transform menu)
 		{
-			StorePanel store = add<StorePanel>("StorePanel", canvas, false);
+			StorePanel store = add<StorePanel>("StorePanel", menu, false);
 			Transform t = store.transform;
-			set(store, "mGemHub", add<CurrencyHub>("GemHub", t));
+			set(store, "mGemHub", hub("GemHub", t));
 			set(store, "mBtnCloseStore", button("BtnClose", t, "X"));
 			ScrollRect scroll = add<ScrollRect>("ScrollView", t);
 			set(store, "mScrollView", scroll);
@@ -120,20 +121,17 @@ namespace Host
 			set(view, "mImgBonusMark", image("BonusMark", t));
 		}
 
-		static BasicPackPopup buildPackPopup(string name, Transform canvas)
+		static BasicPackPopup buildPackPopup(string name, Transform menu)
 		{
-			BasicPackPopup popup = add<BasicPackPopup>(name, canvas, false);
-			set(popup, "mType", PanelType.Popup);
+			BasicPackPopup popup = panel<BasicPackPopup>(name, menu, PanelType.Popup);
 			packView(popup, "mTxtPackName", "mPackIcon", "mTxtPackPrice", "mPackRewardShow", "mBtnBuyPack");
-			button("BtnClose", popup.transform, "X").onClick.AddListener(popup.hidePanel);
 			return popup;
 		}
 
-		static PurchaseCharacterPopupV2 buildCharacterPopup(Transform canvas)
+		static PurchaseCharacterPopupV2 buildCharacterPopup(Transform menu)
 		{
-			PurchaseCharacterPopupV2 popup = add<PurchaseCharacterPopupV2>("PurchaseCharacterPopup", canvas, false);
+			PurchaseCharacterPopupV2 popup = panel<PurchaseCharacterPopupV2>("PurchaseCharacterPopup", menu, PanelType.Popup);
 			Transform t = popup.transform;
-			button("BtnClose", t, "X").onClick.AddListener(popup.hidePanel);
 			set(popup, "mAnimModel", add<SkeletonGraphic>("Model", t));
 			GameObject info = node("Info", t);
 			set(popup, "mInfoBox", info);
@@ -164,28 +162,27 @@ namespace Host
 			return popup;
 		}
 
-		static SkinManagerPanel buildSkinPanel(Transform canvas)
+		static SkinManagerPanel buildSkinPanel(Transform menu)
 		{
-			SkinManagerPanel panel = add<SkinManagerPanel>("SkinManagerPanel", canvas, false);
-			Transform t = panel.transform;
-			set(panel, "mType", PanelType.Popup);
-			set(panel, "mBtnBlackLayer", button("BlackLayer", t));
-			set(panel, "mAnimModel", add<SkeletonGraphic>("Model", t));
-			set(panel, "mTxtSelectedSkinName", text("SkinName", t));
-			set(panel, "mTxtSkinCost", text("Value", node("Cost", t).transform));
-			set(panel, "mTxtCountdownTimer", text("Countdown", t));
+			SkinManagerPanel skins = panel<SkinManagerPanel>("SkinManagerPanel", menu, PanelType.Popup);
+			Transform t = skins.transform;
+			set(skins, "mBtnBlackLayer", button("BlackLayer", t));
+			set(skins, "mAnimModel", add<SkeletonGraphic>("Model", t));
+			set(skins, "mTxtSelectedSkinName", text("SkinName", t));
+			set(skins, "mTxtSkinCost", text("Value", node("Cost", t).transform));
+			set(skins, "mTxtCountdownTimer", text("Countdown", t));
 			Button buy = button("BtnBuy", t);
-			set(panel, "mBtnBuy", buy);
-			set(panel, "mTxtBuyButton", text("Label", buy.transform));
+			set(skins, "mBtnBuy", buy);
+			set(skins, "mTxtBuyButton", text("Label", buy.transform));
 			GridLayoutGroup grid = add<GridLayoutGroup>("Grid", t);
-			set(panel, "mItemsGrid", grid);
+			set(skins, "mItemsGrid", grid);
 			SkinItem item = add<SkinItem>("Skin", grid.transform, false);
 			set(item, "mTxtName", text("Name", item.transform));
 			set(item, "mLockMark", node("Lock", item.transform));
 			set(item, "mEquippedMark", node("Equipped", item.transform));
 			set(item, "mBtnSelect", button("BtnSelect", item.transform));
-			set(panel, "mSkinItems", new List<SkinItem> { item });
-			return panel;
+			set(skins, "mSkinItems", new List<SkinItem> { item });
+			return skins;
 		}
 
 		/// <summary>

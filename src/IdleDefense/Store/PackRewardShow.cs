@@ -20,8 +20,8 @@ namespace IdleDefense
 			{
 				Image row = mRows.Obtain(transform);
 				row.gameObject.SetActive(true);
-				row.sprite = LogicGeneral.getRewardIcon(reward.type, reward.id);
-				row.transform.GetChild(0).GetComponent<Text>().text = "x" + reward.amount;
+				row.sprite = LogicGeneral.getRewardIcon(reward.rewardType, reward.rewardId);
+				row.transform.GetChild(0).GetComponent<Text>().text = "x" + reward.rewardAmount;
 				Text bonus = row.transform.GetChild(1).GetComponent<Text>();
 				bonus.gameObject.SetActive(reward.bonus != 0);
 				bonus.text = "+" + reward.bonus;

@@ -28,7 +28,7 @@ namespace IdleDefense
 			mPayable = pPayable;
 			Image image = mButton.GetComponent<Image>();
 			if (image != null)
-				image.color = pPayable ? Color.white : Color.gray;
+				image.color = pPayable ? Color.white : Color.grey;
 		}
 
 		void onClick()

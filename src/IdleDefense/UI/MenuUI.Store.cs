@@ -21,8 +21,9 @@ namespace IdleDefense
 		public void showSpecialPackPopup(ShopPackageData pPack)
 		{
 			// Before activation: the popup's OnEnable starts its timer only for a pack already set.
+			// It waits while the mustWaitFor... flags hold.
 			specialPackPopup.show(pPack);
-			showPanel(specialPackPopup);
+			showPanelWhenFree(specialPackPopup);
 		}
 
 		/// <summary>
