@@ -41,7 +41,9 @@ namespace Host
 			set(hero, "mTxtName", text("Name", hero.transform));
 			set(hero, "mBtnOpen", button("BtnOpen", hero.transform));
 			set(store, "mCharacterOfferPrefab", hero);
-			set(store, "mItemOfferPrefab", add<EquipmentShopItem>("ItemOffer", grid, false));
+			EquipmentShopItem item = add<EquipmentShopItem>("ItemOffer", grid, false);
+			set(item, "mTxtName", text("Name", item.transform));
+			set(store, "mItemOfferPrefab", item);
 
 			grid = section(store, "mChestsGrid", "Grid", section(store, "mChestsBox", "Chests", content, 800), 0);
 			ChestShopItem chest = add<ChestShopItem>("Chest", grid, false);
@@ -62,7 +64,8 @@ namespace Host
 			set(video, "mImgIcon", image("Icon", video.transform));
 			set(video, "mBtnConfirm", button("BtnWatch", video.transform, "WATCH"));
 			set(video, "mTxtDescription", text("Description", video.transform));
-			add<CrossAppItem>("CrossApp", grid);
+			CrossAppItem app = add<CrossAppItem>("CrossApp", grid);
+			set(app, "mTxtName", text("Name", app.transform));
 
 			section(store, "mPiggyBanksGrid", "Grid", section(store, "mPiggyBankBox", "PiggyBank", content, 4800), 0);
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace IdleDefense
 {
@@ -7,6 +8,8 @@ namespace IdleDefense
 	/// </summary>
 	public class CrossAppItem : MonoBehaviour
 	{
+		[SerializeField] Text mTxtName;
+
 		StorePanel mStorePanel;
 		CrossPromoteApp mApp;
 
@@ -18,6 +21,7 @@ namespace IdleDefense
 		public void setData(CrossPromoteApp pApp)
 		{
 			mApp = pApp;
+			mTxtName.text = pApp.appName;
 		}
 	}
 }

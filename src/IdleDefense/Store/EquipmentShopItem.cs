@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace IdleDefense
 {
@@ -7,6 +8,8 @@ namespace IdleDefense
 	/// </summary>
 	public class EquipmentShopItem : MonoBehaviour
 	{
+		[SerializeField] Text mTxtName;
+
 		ItemAtt mItem;
 		int mOfferSlot;
 
@@ -14,6 +17,7 @@ namespace IdleDefense
 		{
 			mItem = pItem;
 			mOfferSlot = pOfferSlot;
+			mTxtName.text = pItem.name;
 		}
 	}
 }
