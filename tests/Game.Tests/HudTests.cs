@@ -55,10 +55,10 @@ namespace Game.Tests
 		public void hudButtonsOpenTheirPanelsAndAPanelHidesTheOtherPanels()
 		{
 			Assert.True(click(BUTTONS + "Store"));
-			Assert.True(shown("Canvas/StorePanel"));
+			Assert.True(shown("Canvas/Menu/StorePanel"));
 			Assert.True(click(BUTTONS + "Objectives"));
 			Assert.True(shown("Canvas/Menu/Objectives"));
-			Assert.False(shown("Canvas/StorePanel"));
+			Assert.False(shown("Canvas/Menu/StorePanel"));
 			Assert.True(click(BUTTONS + "Settings"));
 			Assert.True(shown("Canvas/Menu/Settings"));
 			Assert.True(click("Canvas/Menu/Settings/Close"));
@@ -156,7 +156,7 @@ namespace Game.Tests
 			{
 				foreach (int tutorial in new[] { 0, 1, 8 }) data.tutGroup.completeTutorial(tutorial);
 				restartScene();
-				stepUntil(() => shown("Canvas/SpecialPackPopup"));
+				stepUntil(() => shown("Canvas/Menu/SpecialPackPopup"));
 				Assert.True(shown(SHORTCUTS + "Christmas"));
 				Assert.False(shown(SHORTCUTS + "SpecialPack"));
 				int count = new[] { "Christmas", "Casino", "AdShortcut", "SpecialPack" }.Count(s => shown(SHORTCUTS + s));
@@ -165,7 +165,7 @@ namespace Game.Tests
 				restartScene();
 				stepUntil(() => RServer.getCurrentTime().HasValue);
 				wait(1f);
-				Assert.False(shown("Canvas/SpecialPackPopup"));
+				Assert.False(shown("Canvas/Menu/SpecialPackPopup"));
 			}
 			finally
 			{

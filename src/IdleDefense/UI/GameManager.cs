@@ -22,6 +22,8 @@ namespace IdleDefense
 		// 0 is the normal idle game; any other value is a boss session.
 		int mGameMode;
 
+		bool mShortcutsOffered;
+
 		public int currentStage
 		{
 			get
@@ -42,14 +44,12 @@ namespace IdleDefense
 			MenuUI.instance.initializePanels();
 			mGameUI.initialize();
 
-			// Both shortcuts read the server time, which is null until the first getDate answers.
+			// Both shortcuts read the server time, which is null until the first getDate answers;
+			// that answer may come within getCurrentTime, so the handler is hooked first.
+			RServer.onReceivedServerTime += onReceivedServerTime;
 			if (RServer.getCurrentTime().HasValue)
 			{
-				showStartShortcuts();
-			}
-			else
-			{
-				RServer.onReceivedServerTime += onReceivedServerTime;
+				onReceivedServerTime(DateTime.MinValue);
 			}
 		}
 
@@ -71,11 +71,8 @@ namespace IdleDefense
 		void onReceivedServerTime(DateTime pTime)
 		{
 			RServer.onReceivedServerTime -= onReceivedServerTime;
-			showStartShortcuts();
-		}
-
-		void showStartShortcuts()
-		{
+			if (mShortcutsOffered) return;
+			mShortcutsOffered = true;
 			mGameUI.ShowChristmasNotification();
 			mGameUI.checkToShowStarterPackButton(mShowStarterPackPercent);
 		}
