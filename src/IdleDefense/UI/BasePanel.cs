@@ -30,6 +30,11 @@ namespace IdleDefense
 			mInitialized = true;
 		}
 
+		public PanelType getPanelType()
+		{
+			return mType;
+		}
+
 		public virtual void showPanel()
 		{
 			gameObject.SetActive(true);

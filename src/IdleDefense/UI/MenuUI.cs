@@ -27,8 +27,6 @@ namespace IdleDefense
 		public bool mustWaitForNoPopup;
 		public bool mustWaitForNoPanel;
 
-		static readonly FieldInfo sTypeField = typeof(BasePanel).GetField("mType", BindingFlags.NonPublic | BindingFlags.Instance);
-
 		readonly List<BasePanel> mPanels = new List<BasePanel>();
 
 		void Awake()
@@ -68,11 +66,11 @@ namespace IdleDefense
 		/// </summary>
 		public void showPanel(BasePanel pPanel)
 		{
-			if (typeOf(pPanel) == PanelType.Panel)
+			if (pPanel.getPanelType() == PanelType.Panel)
 			{
 				foreach (BasePanel panel in mPanels.ToArray())
 				{
-					if (panel != pPanel && typeOf(panel) == PanelType.Panel) panel.hidePanel();
+					if (panel != pPanel && panel.getPanelType() == PanelType.Panel) panel.hidePanel();
 				}
 			}
 			pPanel.showPanel();
@@ -145,14 +143,9 @@ namespace IdleDefense
 		{
 			foreach (BasePanel panel in mPanels)
 			{
-				if (panel && panel.gameObject.activeSelf && typeOf(panel) == pType) return true;
+				if (panel && panel.gameObject.activeSelf && panel.getPanelType() == pType) return true;
 			}
 			return false;
-		}
-
-		static PanelType typeOf(BasePanel pPanel)
-		{
-			return (PanelType)sTypeField.GetValue(pPanel);
 		}
 	}
 }
