@@ -19,6 +19,7 @@ namespace Host
 			GameObject root = node("Scene", null, false);
 			Transform prefabs = node("Prefabs", root.transform, false).transform;
 			add<CameraRenderer>("Camera", root.transform);
+			buildSound(root.transform);
 			Transform canvas = node("Canvas", root.transform).transform;
 			buildCollections(canvas, prefabs);
 			GameUI hud = buildHud(canvas);
@@ -115,6 +116,14 @@ namespace Host
 			h.buttonClose = button("Close", h.transform, "X");
 			h.currencyHubPrefab = hub("CurrencyHub", prefabs);
 			return h;
+		}
+
+		// Blank clips, one per SoundsCollection.KEY.
+		static void buildSound(Transform root)
+		{
+			GameObject sound = node("Sound", root);
+			sound.AddComponent<SoundManager>();
+			sound.AddComponent<SoundsCollection>().clips = new AudioClip[] { new AudioClip(), new AudioClip(), new AudioClip() };
 		}
 
 		// Canvas effects are cloned under the collections, so they sit on the canvas.

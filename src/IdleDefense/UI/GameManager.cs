@@ -5,8 +5,8 @@ using UnityEngine;
 namespace IdleDefense
 {
 	/// <summary>
-	/// The game's bootstrap. Its start makes RGame, loads the save, initializes MenuUI's panels
-	/// and the HUD, then offers the Christmas and starter-pack shortcuts once the server time is known.
+	/// The game's bootstrap. Its start makes RGame, loads the save, turns sound on, signs the player
+	/// in to the server, initializes MenuUI's panels and the HUD, then offers the Christmas and starter-pack shortcuts once the server time is known.
 	/// </summary>
 	public class GameManager : MonoBehaviour
 	{
@@ -41,6 +41,8 @@ namespace IdleDefense
 		{
 			RGame.newInstance();
 			GameData.newInstance();
+			SoundManager.instance.setSoundEnable(true);
+			RServer.login(null);
 			MenuUI.instance.initializePanels();
 			mGameUI.initialize();
 
