@@ -1,0 +1,331 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Billing;
+using GameServer;
+using Host;
+using IdleDefense;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The store, its packs, the video ad, hero cards and skins in the scene, with the game-server
+	/// stand-in giving the server time (the Christmas window runs from today for 14 days).
+	/// </summary>
+	public class StoreTests : SceneTest
+	{
+		const string STORE = "Canvas/Menu/StorePanel/";
+		const string CONTENT = STORE + "ScrollView/Viewport/Content/";
+		const string HERO = "Canvas/Menu/PurchaseCharacterPopup/";
+		const string SKINS = "Canvas/Menu/SkinManagerPanel/";
+
+		// Started before the scene is built (field initializers run before the base constructor).
+		readonly ServerHost mServer = serve();
+		readonly DateTime mChristmasStart;
+		readonly DateTime mChristmasEnd;
+
+		static ServerHost serve()
+		{
+			ServerHost server = new ServerHost();
+			server.Start(ServerAddress.port);
+			return server;
+		}
+
+		public StoreTests()
+		{
+			// The server time and then its configuration (the Christmas window) arrive once per run.
+			for (int i = 0; i < 2000 && !GameConfig.isChristmas(); i++)
+			{
+				FrameDriver.Step();
+				Thread.Sleep(1);
+			}
+			Assert.True(GameConfig.isChristmas());
+			mChristmasStart = GameConfig.christmasDateStart;
+			mChristmasEnd = GameConfig.christmasDateEnd;
+			wait(0.5f);
+		}
+
+		public override void Dispose()
+		{
+			GameConfig.christmasDateStart = mChristmasStart;
+			GameConfig.christmasDateEnd = mChristmasEnd;
+			BillingService.answerPaid = false;
+			mServer.Stop();
+			base.Dispose();
+		}
+
+		string read(string pPath)
+		{
+			return find(pPath).GetComponent<Text>().text;
+		}
+
+		/// <summary>The object at pPath under child pIndex of the grid at pGrid.</summary>
+		GameObject item(string pGrid, int pIndex, string pPath)
+		{
+			return Commands.find(find(pGrid).transform.GetChild(pIndex).gameObject, pPath);
+		}
+
+		bool shown(string pPath)
+		{
+			return find(pPath.TrimEnd('/')).activeInHierarchy;
+		}
+
+		static double gems()
+		{
+			return GameData.getInstance().getCurrencyGroup().getGemDisplay().toDouble();
+		}
+
+		static void setGems(long pGems)
+		{
+			CurrencyGroup currency = GameData.getInstance().getCurrencyGroup();
+			currency.addGem(pGems - (long)gems());
+		}
+
+		float contentY()
+		{
+			return find(CONTENT.TrimEnd('/')).GetComponent<RectTransform>().anchoredPosition.y;
+		}
+
+		void openStore()
+		{
+			Assert.True(click("Canvas/HUD/Buttons/Store"));
+			wait(0.1f);
+		}
+
+		/// <summary>Counts billing's answers while pAction runs.</summary>
+		static int billingAsks(Action pAction)
+		{
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				pAction();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return log.ToString().Split("[Billing] purchase").Length - 1;
+		}
+
+		static CharacterData offeredHero(int pSlot)
+		{
+			GameData data = GameData.getInstance();
+			return data.getAlliesGroup().getCharacterById(data.dailyOfferGroup.getCharacterId(pSlot));
+		}
+
+		[Fact]
+		public void StoreBuildsOverFramesShowsCountdownsAndJumpsToATargetOnce()
+		{
+			restartScene();
+			Assert.True(find(CONTENT + "DailyOffers/Grid").transform.GetChild(0).gameObject.activeSelf);
+			Assert.False(find(CONTENT + "Gems").activeSelf);
+			wait(0.5f);
+			foreach (string box in new[] { "Chests", "PowerUps", "GoldCards", "Gems", "Misc", "PiggyBank", "Skins" })
+			{
+				Assert.True(find(CONTENT + box).activeSelf, box);
+			}
+			Assert.Equal(4, find(CONTENT + "Chests/Grid").transform.childCount);
+			Assert.Equal("Idle Heroes Arena", read(CONTENT + "Misc/Grid/CrossApp/Name"));
+
+			// The Christmas shortcut targets the skins (y 5600).
+			Assert.True(click("Canvas/HUD/Shortcuts/Christmas"));
+			wait(0.1f);
+			Assert.Equal(5600f, contentY());
+			string cooldown = read(CONTENT + "DailyOffers/Cooldown");
+			Assert.Matches(@"^\d\dd \d\d:\d\d:\d\d$", read(CONTENT + "Skins/EventCountdown"));
+			wait(1.1f);
+			Assert.NotEqual(cooldown, read(CONTENT + "DailyOffers/Cooldown"));
+
+			Assert.True(click(STORE + "BtnClose"));
+			openStore();
+			Assert.Equal(0f, contentY());
+		}
+
+		[Fact]
+		public void PacksShowTheirOfferAndWorkAgainAfterBillingRefuses()
+		{
+			openStore();
+			Assert.Equal("1500", item(CONTENT + "Gems/Grid", 2, "Amount").GetComponent<Text>().text);
+
+			const string show = CONTENT + "StarterPack/PackShow/";
+			Assert.Equal("STARTER PACK", read(show + "Name"));
+			Assert.Equal("$1.99", read(show + "Price"));
+			Assert.Equal("$5.99", read(show + "FakePrice/Value"));
+			Assert.Equal("x500", read(show + "Rewards/Reward/Amount"));
+			Assert.True(shown(show + "BonusMark"));
+			string left = read(show + "Expiration");
+			wait(1.1f);
+			Assert.NotEqual(left, read(show + "Expiration"));
+			Assert.Equal(2, billingAsks(() => { click(show + "BtnBuy"); click(show + "BtnBuy"); }));
+
+			// As GameUI's starter-pack shortcut does.
+			MenuUI.instance.showSpecialPackPopup(GameData.getInstance().shopItemsGroup.getStarterPack(RServer.getCurrentTime()));
+			wait(0.1f);
+			const string popup = "Canvas/Menu/SpecialPackPopup/";
+			Assert.Equal("STARTER PACK", read(popup + "Name"));
+			Assert.True(shown(popup + "FakePrice"));
+			Assert.Matches(@"^\d\d:\d\d:\d\d$", read(popup + "Expiration"));
+			Assert.Equal(2, billingAsks(() => { click(popup + "BtnBuy"); click(popup + "BtnBuy"); }));
+			Assert.False(find("Canvas/SuperUI/Processing").activeSelf);
+			Assert.Equal(50, gems());
+		}
+
+		[Fact]
+		public void SiloCardOpensThePiggyDealAndReadsMaxAtTheTopLevel()
+		{
+			openStore();
+			const string silo = CONTENT + "PiggyBank/Grid/ShopItem(Clone)/";
+			Assert.Equal("1", read(silo + "Level/Value"));
+			Assert.True(click(silo + "BtnBuy"));
+			Assert.True(shown("Canvas/Menu/PiggyDealPopup"));
+			Assert.Equal("PIGGY BANK", read("Canvas/Menu/PiggyDealPopup/Name"));
+
+			GameData.getInstance().getGamePlayGroup().upgradeSilo(GameConstants.getMaxSiloLevel());
+			Assert.True(click(STORE + "BtnClose"));
+			openStore();
+			Assert.Equal("MAX", read(silo + "Price"));
+		}
+
+		[Fact]
+		public void VideoAdGrantsTenGemsForAViewAndGreysAtZero()
+		{
+			FreeData.remainingViewAd = 1;
+			openStore();
+			wait(1.1f);
+			Assert.True(click(CONTENT + "Misc/Grid/VideoAd/BtnWatch"));
+			Assert.Equal(60, gems());
+			Assert.Equal(0, FreeData.remainingViewAd);
+			Assert.False(click(CONTENT + "Misc/Grid/VideoAd/BtnWatch"));
+		}
+
+		[Fact]
+		public void HeroCardsRankUpThroughTheAnimationCostMoreAndLockAtTwenty()
+		{
+			setGems(100000);
+			CharacterData hero = offeredHero(0);
+			int rank = hero.getCurrentRank();
+			openStore();
+			Assert.True(click(CONTENT + "DailyOffers/Grid/HeroOffer/BtnOpen"));
+			Assert.Equal(hero.getName(), read(HERO + "Info/Name"));
+			Assert.Equal("Buy 10 cards", read(HERO + "BtnOption2/Label"));
+			int price1 = int.Parse(read(HERO + "BtnOption1/Price"));
+			int price10 = int.Parse(read(HERO + "BtnOption2/Price"));
+
+			Assert.True(click(HERO + "BtnOption2"));
+			Assert.Equal(100000 - price10, gems());
+			Assert.True(hero.getCurrentRank() > rank);
+			Assert.Equal(Math.Max(1, rank).ToString(), read(HERO + "Info/Rank"));
+			wait(20);
+			Assert.Equal(hero.getCurrentRank().ToString(), read(HERO + "Info/Rank"));
+			Assert.True(int.Parse(read(HERO + "BtnOption1/Price")) > price1);
+
+			Assert.True(click(HERO + "BtnOption2"));
+			wait(20);
+			double left = gems();
+			Assert.True(click(HERO + "BtnOption1"));
+			Assert.Equal(left, gems());
+			Assert.False(shown(HERO));
+		}
+
+		[Fact]
+		public void TooFewGemsForHeroCardsSendsThePlayerToTheGemStore()
+		{
+			setGems(0);
+			openStore();
+			Assert.True(click(CONTENT + "DailyOffers/Grid/HeroOffer/BtnOpen"));
+			Assert.True(click(HERO + "BtnOption1"));
+			Assert.False(shown(HERO));
+			wait(2);
+			Assert.Equal(3200f, contentY());
+		}
+
+		[Fact]
+		public void RewardCharacterGrantsFreeCardsAndClosesAfterTheAnimation()
+		{
+			CharacterData archer = GameData.getInstance().getAlliesGroup().getCharacterById(2);
+			MenuUI.instance.rewardCharacter(archer, 3);
+			Assert.Equal(2, archer.getCurrentRank());
+			Assert.False(shown(HERO + "BtnOption1"));
+			Assert.Equal(50, gems());
+			wait(3);
+			Assert.True(shown(HERO));
+			wait(10);
+			Assert.False(shown(HERO));
+			Assert.Equal("2", read(HERO + "Info/Rank"));
+		}
+
+		[Fact]
+		public void SkinsAreListedGreyWithoutGemsAndBoughtWithGemsThenEquipped()
+		{
+			const string grid = SKINS + "Grid";
+			openStore();
+			Assert.True(click(CONTENT + "Skins/Grid/Skin/BtnOpen"));
+			wait(0.1f);
+			Assert.Equal(new[] { "Knight", "Golden Knight", "Santa Knight", "Nutcracker Knight" },
+				Enumerable.Range(0, 4).Select(i => item(grid, i, "Name").GetComponent<Text>().text));
+			Assert.True(item(grid, 0, "Equipped").activeSelf);
+			Assert.Equal("EQUIP", read(SKINS + "BtnBuy/Label"));
+
+			Assert.True(Commands.click(item(grid, 2, ""), "BtnSelect"));
+			Assert.StartsWith("End in: ", read(SKINS + "Countdown"));
+			Assert.True(Commands.click(item(grid, 1, ""), "BtnSelect"));
+			Assert.Equal("200", read(SKINS + "Cost/Value"));
+			Assert.Equal("BUY", read(SKINS + "BtnBuy/Label"));
+			Assert.False(shown(SKINS + "Countdown"));
+			Assert.False(click(SKINS + "BtnBuy"));
+
+			setGems(500);
+			Assert.True(Commands.click(item(grid, 0, ""), "BtnSelect"));
+			Assert.True(Commands.click(item(grid, 1, ""), "BtnSelect"));
+			Assert.True(click(SKINS + "BtnBuy"));
+			Assert.Equal(300, gems());
+			Assert.True(item(grid, 1, "Equipped").activeSelf);
+			Assert.False(item(grid, 0, "Equipped").activeSelf);
+			Assert.False(shown(SKINS + "Cost"));
+		}
+
+		[Fact]
+		public void ChristmasSkinOutOfSeasonReadsCommingSoonOrExpired()
+		{
+			CharacterData knight = GameData.getInstance().getAlliesGroup().getCharacterById(1);
+			DateTime now = RServer.getCurrentTime().Value;
+			GameConfig.christmasDateStart = now.AddDays(1);
+			GameConfig.christmasDateEnd = now.AddDays(2);
+			MenuUI.instance.showSkinManagerPanel(knight);
+			wait(0.1f);
+			Assert.True(Commands.click(item(SKINS + "Grid", 2, ""), "BtnSelect"));
+			Assert.Equal("Comming soon", read(SKINS + "Countdown"));
+			Assert.False(click(SKINS + "BtnBuy"));
+
+			GameConfig.christmasDateStart = now.AddDays(-2);
+			GameConfig.christmasDateEnd = now.AddDays(-1);
+			Assert.True(Commands.click(item(SKINS + "Grid", 3, ""), "BtnSelect"));
+			Assert.Equal("Expired", read(SKINS + "Countdown"));
+			Assert.False(click(SKINS + "BtnBuy"));
+		}
+
+		[Fact]
+		public void Skin108OpensLimitedPack4AndIsUnlockedOncePaid()
+		{
+			CharacterData mage = GameData.getInstance().getAlliesGroup().getCharacterById(3);
+			MenuUI.instance.showSkinManagerPanel(mage);
+			wait(0.1f);
+			Assert.Equal("Winter Mage", item(SKINS + "Grid", 1, "Name").GetComponent<Text>().text);
+			Assert.True(Commands.click(item(SKINS + "Grid", 1, ""), "BtnSelect"));
+			Assert.True(click(SKINS + "BtnBuy"));
+			wait(0.1f);
+			Assert.True(shown(SKINS));
+			Assert.Equal("WINTER BUNDLE", read("Canvas/Menu/SpecialPackPopup/Name"));
+
+			BillingService.answerPaid = true;
+			Assert.True(click("Canvas/Menu/SpecialPackPopup/BtnBuy"));
+			Assert.False(item(SKINS + "Grid", 1, "Lock").activeSelf);
+		}
+	}
+}
