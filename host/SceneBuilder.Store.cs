@@ -136,6 +136,10 @@ namespace Host
 			PurchaseCharacterPopupV2 popup = panel<PurchaseCharacterPopupV2>("PurchaseCharacterPopup", menu, PanelType.Popup);
 			Transform t = popup.transform;
 			set(popup, "mAnimModel", add<SkeletonGraphic>("Model", t));
+			foreach (string rarity in new[] { "normal", "rare", "epic" })
+			{
+				set(popup, rarity + "BarSprite", new Sprite { name = rarity + "Bar" });
+			}
 			GameObject info = node("Info", t);
 			set(popup, "mInfoBox", info);
 			Transform i = info.transform;
