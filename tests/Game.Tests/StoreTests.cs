@@ -271,6 +271,7 @@ namespace Game.Tests
 				Enumerable.Range(0, 4).Select(i => item(grid, i, "Name").GetComponent<Text>().text));
 			Assert.True(item(grid, 0, "Equipped").activeSelf);
 			Assert.Equal("EQUIP", read(SKINS + "BtnBuy/Label"));
+			Assert.False(click(SKINS + "BtnBuy"));
 
 			Assert.True(Commands.click(item(grid, 2, ""), "BtnSelect"));
 			Assert.StartsWith("End in: ", read(SKINS + "Countdown"));

@@ -13,7 +13,8 @@ namespace IdleDefense
 	}
 
 	/// <summary>
-	/// Looks of a button: normal or greyed (greyed also stops taps), and a style's sprite.
+	/// Looks of a button: normal or greyed (greyed also stops taps), and a style's sprite, which
+	/// leaves the greyed state as it is.
 	/// </summary>
 	public static class ButtonExtensions
 	{
@@ -28,7 +29,6 @@ namespace IdleDefense
 		{
 			Image image = pButton.GetComponent<Image>();
 			if (image) image.sprite = SpritesCollection.instance.GetCommonIcon(pStyle.ToString());
-			pButton.SwitchButtonColor(true);
 		}
 	}
 }
