@@ -3,8 +3,8 @@ using UnityEngine;
 namespace ralderix
 {
 /// <summary>
-/// The free area of items of type T, such as an inventory. The game sets itemBeingDragged when a
-/// drag starts; a Slot&lt;T&gt; reads it on the drop and clears it.
+/// The free area of items of type T, such as an inventory. A drag start sets itemBeingDragged;
+/// a Slot&lt;T&gt; reads it on the drop and clears it.
 /// </summary>
 public class MyDragHandeler<T> : MonoBehaviour where T : DragableItem
 {

@@ -24,14 +24,8 @@ public class TimerTaskManager
 		}
 	}
 
-	public void removeTask(TimerTask pTask)
-	{
-		mTasks.Remove(pTask);
-	}
-
 	/// <summary>
-	/// Goes over a copy, since a finishing task may add or remove tasks. A task removed by an
-	/// earlier one in the same update is skipped.
+	/// Goes over a copy, since a finishing task may add tasks.
 	/// </summary>
 	public void update(float pDeltaTime)
 	{
@@ -39,7 +33,7 @@ public class TimerTaskManager
 
 		for (int i = 0; i < wTasks.Length; i++)
 		{
-			if (mTasks.Contains(wTasks[i]) && wTasks[i].update(pDeltaTime))
+			if (wTasks[i].update(pDeltaTime))
 			{
 				mTasks.Remove(wTasks[i]);
 			}

@@ -14,10 +14,6 @@ namespace Firebase.Analytics
 			name = parameterName;
 			value = parameterValue;
 		}
-
-		public Parameter(string parameterName, long parameterValue) : this(parameterName, parameterValue.ToString())
-		{
-		}
 	}
 
 	public sealed class FirebaseAnalytics

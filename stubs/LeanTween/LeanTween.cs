@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType { notUsed, linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInSine, easeOutSine, easeInOutSine }
+public enum LeanTweenType { linear, easeOutSine, easeInOutSine }
 
 public class LTDescr
 {
@@ -28,10 +28,6 @@ public class LTDescr
 	{
 		switch (e)
 		{
-			case LeanTweenType.easeInQuad: return t * t;
-			case LeanTweenType.easeOutQuad: return t * (2 - t);
-			case LeanTweenType.easeInOutQuad: return t < 0.5f ? 2 * t * t : -1 + (4 - 2 * t) * t;
-			case LeanTweenType.easeInSine: return 1 - (float)Math.Cos(t * Math.PI / 2);
 			case LeanTweenType.easeOutSine: return (float)Math.Sin(t * Math.PI / 2);
 			case LeanTweenType.easeInOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1);
 			default: return t;

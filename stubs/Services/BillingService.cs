@@ -6,8 +6,8 @@ namespace Billing
 {
 	public static class BillingService
 	{
-		// Test-only switch; nothing outside the tests may set it.
-		public static bool answerPaid = false;
+		// Internal, so only the tests (InternalsVisibleTo in Stubs.csproj) can set it.
+		internal static bool answerPaid = false;
 
 		// Answers (paid, product id or the reason it was not paid).
 		public static void Purchase(string productId, Action<bool, string> onResult)

@@ -13,8 +13,6 @@ namespace Spine
 		{
 			this.name = name;
 		}
-
-		public string Name { get { return name; } }
 	}
 
 	public class Animation
@@ -25,8 +23,8 @@ namespace Spine
 			Duration = duration;
 		}
 
-		public string Name { get; private set; }
-		public float Duration { get; private set; }
+		internal string Name { get; private set; }
+		internal float Duration { get; private set; }
 	}
 
 	public class SkeletonData
@@ -38,14 +36,14 @@ namespace Spine
 		}
 
 		public List<Skin> Skins { get; private set; }
-		public List<Animation> Animations { get; private set; }
+		internal List<Animation> Animations { get; private set; }
 
 		public Skin FindSkin(string skinName)
 		{
 			return Skins.Find(s => s.name == skinName);
 		}
 
-		public Animation FindAnimation(string animationName)
+		internal Animation FindAnimation(string animationName)
 		{
 			return Animations.Find(a => a.Name == animationName);
 		}
@@ -53,28 +51,25 @@ namespace Spine
 
 	public class Skeleton
 	{
-		public Skeleton(SkeletonData data)
+		internal Skeleton(SkeletonData data)
 		{
 			Data = data;
 		}
 
 		public SkeletonData Data { get; private set; }
-		public Skin Skin { get; private set; }
 
 		public void SetSkin(string skinName)
 		{
-			Skin skin = Data.FindSkin(skinName);
-			if (skin == null)
+			if (Data.FindSkin(skinName) == null)
 				throw new ArgumentException("Skin not found: " + skinName, "skinName");
-			Skin = skin;
 		}
 	}
 
 	public class TrackEntry
 	{
-		public Animation Animation { get; internal set; }
-		public bool Loop { get; internal set; }
-		public float TrackTime { get; internal set; }
+		internal Animation Animation { get; set; }
+		internal bool Loop { get; set; }
+		internal float TrackTime { get; set; }
 
 		// Fires at the end of each loop, or once at the end of a non-looping animation.
 		public event AnimationState.TrackEntryDelegate Complete;
@@ -93,7 +88,7 @@ namespace Spine
 		private readonly SkeletonData data;
 		private readonly Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
 
-		public AnimationState(SkeletonData data)
+		internal AnimationState(SkeletonData data)
 		{
 			this.data = data;
 		}
@@ -108,14 +103,7 @@ namespace Spine
 			return entry;
 		}
 
-		public TrackEntry GetCurrent(int trackIndex)
-		{
-			TrackEntry entry;
-			tracks.TryGetValue(trackIndex, out entry);
-			return entry;
-		}
-
-		public void Update(float delta)
+		internal void Update(float delta)
 		{
 			foreach (TrackEntry entry in new List<TrackEntry>(tracks.Values))
 			{

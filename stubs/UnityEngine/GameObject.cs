@@ -10,7 +10,6 @@ namespace UnityEngine
 		internal bool mActiveSelf = true;
 		readonly Transform mTransform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;

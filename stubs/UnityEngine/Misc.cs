@@ -11,7 +11,7 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -58,9 +58,7 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		readonly System.Collections.Generic.Dictionary<string, float> mFloats = new System.Collections.Generic.Dictionary<string, float>();
-		public void SetFloat(string name, float value) { mFloats[name] = value; }
-		public float GetFloat(string name) { return mFloats.TryGetValue(name, out float v) ? v : 0f; }
+		public void SetFloat(string name, float value) { }
 	}
 
 	// A clip of the given length; a played clip counts as playing for that long (unscaled time).
@@ -90,17 +88,7 @@ namespace UnityEngine
 		}
 	}
 
-	// No particles are simulated: Play plays for main.duration seconds (scaled time), Stop/Clear end it.
-	public class ParticleSystem : Component
-	{
-		public struct MainModule { public float duration; }
-		public MainModule main { get; set; } = new MainModule { duration = 1f };
-		float mEnd = -1f;
-		public bool isPlaying { get { return Time.time < mEnd; } }
-		public void Play() { mEnd = Time.time + main.duration; }
-		public void Stop() { mEnd = -1f; }
-		public void Clear() { mEnd = -1f; }
-	}
+	public class ParticleSystem : Component { }
 
 	public class CanvasGroup : Behaviour
 	{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Object (fake null once destroyed, Destroy, Instantiate), Component, Behaviour.
+// Stand-in for the Unity engine: Object (fake null once destroyed, Destroy, Instantiate copying serialized fields), Component, Behaviour.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -81,7 +81,8 @@ namespace UnityEngine
 			if (src is Behaviour b) ((Behaviour)dst).mEnabled = b.mEnabled;
 			for (Type t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					f.SetValue(dst, remap(f.GetValue(src), map));
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)))
+						f.SetValue(dst, remap(f.GetValue(src), map));
 		}
 
 		static object remap(object v, Dictionary<object, object> map)

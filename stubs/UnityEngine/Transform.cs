@@ -49,7 +49,6 @@ namespace UnityEngine
 
 		public int childCount { get { return mChildren.Count; } }
 		public Transform GetChild(int index) { return mChildren[index]; }
-		public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public void SetSiblingIndex(int index)
 		{

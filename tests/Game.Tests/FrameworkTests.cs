@@ -198,9 +198,13 @@ namespace Game.Tests
 			wSounds.play(wSfx, wA, false);
 			wSounds.play(wSfx, wB, false);
 			wSounds.play(wSfx, wC, false);
-			wSounds.play(wSfx, wA, false);
 			Assert.Same(wA, source(0).clip);
 			Assert.Same(wB, source(1).clip);
+			FrameDriver.Run(3f);
+			wSounds.play(wSfx, wA, false);
+			FrameDriver.Run(3f);
+			Assert.True(source(0).isPlaying);
+			Assert.False(source(1).isPlaying);
 
 			wSounds.play(wMusic, wC, true);
 			wSounds.setMusicEnable(false);
@@ -268,6 +272,7 @@ namespace Game.Tests
 
 			wLoop.Kill();
 			int wKilledAt = wCycles;
+			Assert.True(wKilledAt >= 2);
 			FrameDriver.Run(2f);
 			Assert.Equal(wKilledAt, wCycles);
 			Assert.Equal(1, wBroken);

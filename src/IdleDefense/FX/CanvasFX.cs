@@ -12,7 +12,7 @@ namespace IdleDefense
 	{
 		private const float MINIMAL_SCALE = 0.6f;
 
-		private static Dictionary<GameObject, CustomParticleFX> sEffects = new Dictionary<GameObject, CustomParticleFX>();
+		private static Dictionary<GameObject, CustomParticleFX> mEffects = new Dictionary<GameObject, CustomParticleFX>();
 
 		public static void playGemMinimalFX(Vector3 pPos, string pAmountText)
 		{
@@ -44,10 +44,10 @@ namespace IdleDefense
 		private static CustomParticleFX play(GameObject pPrefab, Vector3 pPos)
 		{
 			CustomParticleFX fx;
-			if (!sEffects.TryGetValue(pPrefab, out fx) || fx.transform == null)
+			if (!mEffects.TryGetValue(pPrefab, out fx) || fx.transform == null)
 			{
 				fx = new CustomParticleFX(Object.Instantiate(pPrefab, PrefabCollection.instance.transform));
-				sEffects[pPrefab] = fx;
+				mEffects[pPrefab] = fx;
 			}
 			fx.transform.position = pPos;
 			fx.play();

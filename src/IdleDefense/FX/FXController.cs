@@ -24,11 +24,7 @@ namespace IdleDefense
 				{
 					pImg.color = new Color(color.r, color.g, color.b, 1f - Math.Abs(2f * pVal - 1f));
 				})
-				.setOnComplete(() =>
-				{
-					if (pOnComplete != null)
-						pOnComplete();
-				})
+				.setOnComplete(pOnComplete)
 				.id;
 		}
 

@@ -9,13 +9,13 @@ namespace IdleDefense
 	/// </summary>
 	public class GamePayment
 	{
-		private static GamePayment sInstance;
+		private static GamePayment mInstance;
 
 		public static GamePayment getInstance()
 		{
-			if (sInstance == null)
-				sInstance = new GamePayment();
-			return sInstance;
+			if (mInstance == null)
+				mInstance = new GamePayment();
+			return mInstance;
 		}
 
 		public void purchase(string pIapPackage, GamePaymentListener pListener)

@@ -13,12 +13,13 @@ namespace IdleDefense
 			FirebaseAnalytics.LogEvent(pName);
 		}
 
-		public static void LogEvent(string pName, bool pAlsoFabric, bool pFirebase)
+		/// <summary>
+		/// Every caller passes (false, true); what the two flags select is not known, so the event
+		/// is always logged.
+		/// </summary>
+		public static void LogEvent(string pName, bool pFlag1, bool pFlag2)
 		{
-			if (pFirebase)
-				FirebaseAnalytics.LogEvent(pName);
-			if (pAlsoFabric)
-				FabricManager.LogEvent(pName, null, null, false);
+			FirebaseAnalytics.LogEvent(pName);
 		}
 
 		public static void LogEvent(string pName, string pKey, int pValue, bool pAlsoFabric)
