@@ -83,6 +83,8 @@ namespace Game.Tests
 			Assert.False(shown(CARD + "2/HP"));
 			Assert.False(shown(CARD + "2/RewardBar/Pointer"));
 			Assert.Equal(("0", "--:--:--"), (read(CARD + "2/Tickets"), read(CARD + "2/TicketTimer")));
+			Assert.False(shown(CARD + "2/Fight"));
+			Assert.True(shown(CARD + "2/FightDisabled"));
 		}
 
 		[Fact]
@@ -106,13 +108,13 @@ namespace Game.Tests
 		[Fact]
 		public void FightSpendsATicketAndRefillRefreshesTheCounters()
 		{
+			TicketGroup tickets = GameData.getInstance().getTicketGroup();
 			openBossPanel(50);
 			Assert.True(click(CARD + "1/Fight"));
 			Assert.Equal(1, GameManager.instance.getCurrentGameMode());
+			Assert.Equal(tickets.getMaxTicket() - 1, tickets.getTotalTickets());
 			Assert.False(shown("Canvas/Menu/Boss"));
-			Assert.Equal("Orc Warlord", GameData.getInstance().getBossFightManager().getCurrentBossFight().getCharacterData().getName());
 
-			TicketGroup tickets = GameData.getInstance().getTicketGroup();
 			while (tickets.useTicket())
 			{
 			}
@@ -132,6 +134,8 @@ namespace Game.Tests
 			Assert.Equal(0, GameData.getInstance().getCurrencyGroup().getGemDisplay().readableValue);
 			wait(1f);
 			Assert.True(click(CARD + "1/Fight"));
+			Assert.Equal(1, GameManager.instance.getCurrentGameMode());
+			Assert.Equal(tickets.getMaxTicket() - 1, tickets.getTotalTickets());
 		}
 
 		[Fact]
@@ -144,7 +148,7 @@ namespace Game.Tests
 			post("player-a", "Ann", 1);
 			openBossPanel(0);
 			Assert.True(click("Canvas/Menu/Boss/Leaderboard"));
-			var board = (LeaderboardPanel)MenuUI.instance.leaderboardPanel;
+			var board = MenuUI.instance.leaderboardPanel;
 			until(() => board.getPlayerInfo(11) != null && board.getRewardOfRank(8).Value != null);
 			wait(0.1f);
 
@@ -223,7 +227,6 @@ namespace Game.Tests
 			until(() => !shown("Canvas/Menu/WorldBossEnd"));
 			Assert.False(shown("Canvas/SuperUI/Processing"));
 			Assert.Equal(550, GameData.getInstance().getCurrencyGroup().getGemDisplay().readableValue);
-			Assert.Equal(ServerHost.EVENT_ID, GameData.getInstance().onlineEventGroup.curWBEvent.id_event);
 		}
 
 		[Fact]

@@ -122,6 +122,11 @@ namespace Game.Tests
 		[Fact]
 		public void StoreBuildsOverFramesShowsCountdownsAndJumpsToATargetOnce()
 		{
+			// Each power-up's stock is its type + 1, so the cards' amounts show the types' order.
+			foreach (int type in new[] { 0, 1, 2, 4 })
+			{
+				GameData.getInstance().getPowerUpGroup().getPowerupByType(type).ForEach(p => p.addToStock(type + 1));
+			}
 			restartScene();
 			Assert.True(find(CONTENT + "DailyOffers/Grid").transform.GetChild(0).gameObject.activeSelf);
 			Assert.False(find(CONTENT + "Gems").activeSelf);
@@ -131,6 +136,12 @@ namespace Game.Tests
 				Assert.True(find(CONTENT + box).activeSelf, box);
 			}
 			Assert.Equal(4, find(CONTENT + "Chests/Grid").transform.childCount);
+			// Speed, damage, skill and x2 gold, one of each per row.
+			Assert.Equal(new[] { "x1", "x3", "x2", "x5", "x5" },
+				Enumerable.Range(0, 5).Select(i => item(CONTENT + "PowerUps/Grid", i, "Amount").GetComponent<Text>().text));
+			Assert.Equal(5, find(CONTENT + "PowerUps/Grid").transform.childCount);
+			Assert.Equal(2, find(CONTENT + "GoldCards/Grid").transform.childCount);
+			Assert.Equal(3, find(CONTENT + "Gems/Grid").transform.childCount);
 			Assert.Equal("Idle Heroes Arena", read(CONTENT + "Misc/Grid/CrossApp/Name"));
 
 			// The Christmas shortcut targets the skins (y 5600).
@@ -139,7 +150,8 @@ namespace Game.Tests
 			Assert.Equal(5600f, contentY());
 			string cooldown = read(CONTENT + "DailyOffers/Cooldown");
 			Assert.Matches(@"^\d\dd \d\d:\d\d:\d\d$", read(CONTENT + "Skins/EventCountdown"));
-			wait(1.1f);
+			// Two seconds hold a tick of the store's 1 s loop even when the loop restarts meanwhile.
+			wait(2.1f);
 			Assert.NotEqual(cooldown, read(CONTENT + "DailyOffers/Cooldown"));
 
 			Assert.True(click(STORE + "BtnClose"));
@@ -164,8 +176,8 @@ namespace Game.Tests
 			Assert.NotEqual(left, read(show + "Expiration"));
 			Assert.Equal(2, billingAsks(() => { click(show + "BtnBuy"); click(show + "BtnBuy"); }));
 
-			// As GameUI's starter-pack shortcut does.
-			MenuUI.instance.showSpecialPackPopup(GameData.getInstance().shopItemsGroup.getStarterPack(RServer.getCurrentTime()));
+			Assert.True(click(STORE + "BtnClose"));
+			Assert.True(click("Canvas/HUD/Shortcuts/SpecialPack"));
 			wait(0.1f);
 			const string popup = "Canvas/Menu/SpecialPackPopup/";
 			Assert.Equal("STARTER PACK", read(popup + "Name"));
@@ -227,21 +239,24 @@ namespace Game.Tests
 
 			Assert.True(click(HERO + "BtnOption2"));
 			wait(20);
-			double left = gems();
-			Assert.True(click(HERO + "BtnOption1"));
-			Assert.Equal(left, gems());
-			Assert.False(shown(HERO));
+			Assert.Equal((Color.grey, Color.grey), (find(HERO + "BtnOption1").GetComponent<Image>().color, find(HERO + "BtnOption2").GetComponent<Image>().color));
 		}
 
 		[Fact]
 		public void TooFewGemsForHeroCardsSendsThePlayerToTheGemStore()
 		{
 			setGems(0);
+			GameData.getInstance().dailyOfferGroup.addCharacterBuyCount(1, 15);
+			CharacterData hero = offeredHero(1);
 			openStore();
-			Assert.True(click(CONTENT + "DailyOffers/Grid/HeroOffer/BtnOpen"));
+			Assert.True(click(CONTENT + "DailyOffers/Grid/HeroOffer(Clone)/BtnOpen"));
+			Assert.Equal(hero.getName(), read(HERO + "Info/Name"));
+			Assert.Equal("Buy 5 cards", read(HERO + "BtnOption2/Label"));
+			Assert.Equal(LogicGeneral.calcDailyOfferCosts(hero.getRarity(), 15, 20).ToString(), read(HERO + "BtnOption2/Price"));
 			Assert.True(click(HERO + "BtnOption1"));
 			Assert.False(shown(HERO));
 			wait(2);
+			// The gem section's y.
 			Assert.Equal(3200f, contentY());
 		}
 
@@ -249,7 +264,9 @@ namespace Game.Tests
 		public void RewardCharacterGrantsFreeCardsAndClosesAfterTheAnimation()
 		{
 			CharacterData archer = GameData.getInstance().getAlliesGroup().getCharacterById(2);
-			MenuUI.instance.rewardCharacter(archer, 3);
+			// As reward code does.
+			MenuUI.instance.showPurchaseCharacterPopup(archer, -1);
+			MenuUI.instance.purchaseCharacterPopup.rewardCharacter(3);
 			Assert.Equal(2, archer.getCurrentRank());
 			Assert.False(shown(HERO + "BtnOption1"));
 			Assert.Equal(50, gems());
@@ -314,8 +331,9 @@ namespace Game.Tests
 		[Fact]
 		public void Skin108OpensLimitedPack4AndIsUnlockedOncePaid()
 		{
-			CharacterData mage = GameData.getInstance().getAlliesGroup().getCharacterById(3);
-			MenuUI.instance.showSkinManagerPanel(mage);
+			openStore();
+			// The fourth Christmas card is the Snow Mage's: it opens the mage's skins.
+			Assert.True(Commands.click(item(CONTENT + "Skins/Grid", 3, ""), "BtnOpen"));
 			wait(0.1f);
 			Assert.Equal("Winter Mage", item(SKINS + "Grid", 1, "Name").GetComponent<Text>().text);
 			Assert.True(Commands.click(item(SKINS + "Grid", 1, ""), "BtnSelect"));

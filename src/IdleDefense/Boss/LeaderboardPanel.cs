@@ -18,6 +18,7 @@ namespace IdleDefense
 
 		protected override void OnEnable()
 		{
+			base.OnEnable();
 			RServer.wbCheckEvent(wbEvent =>
 			{
 				if (wbEvent != null)

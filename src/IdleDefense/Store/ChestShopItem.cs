@@ -4,11 +4,11 @@ using UnityEngine.UI;
 namespace IdleDefense
 {
 	/// <summary>
-	/// Store card of one chest; types 0 to 3 go from wooden to legendary.
+	/// Store card of one chest; types 0 gold (free), 1 crate, 2 golden, 3 obsidian.
 	/// </summary>
 	public class ChestShopItem : MonoBehaviour
 	{
-		static readonly string[] NAMES = { "Wooden Chest", "Silver Chest", "Gold Chest", "Legendary Chest" };
+		static readonly string[] NAMES = { "Gold Chest", "Crate", "Golden Chest", "Obsidian Chest" };
 
 		[SerializeField] Text mTxtName;
 

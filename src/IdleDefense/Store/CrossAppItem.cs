@@ -10,17 +10,12 @@ namespace IdleDefense
 	{
 		[SerializeField] Text mTxtName;
 
-		StorePanel mStorePanel;
-		CrossPromoteApp mApp;
-
 		public void setPanel(StorePanel pStorePanel)
 		{
-			mStorePanel = pStorePanel;
 		}
 
 		public void setData(CrossPromoteApp pApp)
 		{
-			mApp = pApp;
 			mTxtName.text = pApp.appName;
 		}
 	}

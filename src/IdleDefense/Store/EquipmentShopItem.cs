@@ -10,13 +10,8 @@ namespace IdleDefense
 	{
 		[SerializeField] Text mTxtName;
 
-		ItemAtt mItem;
-		int mOfferSlot;
-
 		public void setData(ItemAtt pItem, int pOfferSlot)
 		{
-			mItem = pItem;
-			mOfferSlot = pOfferSlot;
 			mTxtName.text = pItem.name;
 		}
 	}

@@ -1,8 +1,13 @@
 using System;
+using UnityEngine;
 
 namespace IdleDefense
 {
-	public partial class MenuUI
+	/// <summary>
+	/// The solo boss panel, the world-boss leaderboard, the refill-ticket popup and the world-boss
+	/// end-of-fight popup.
+	/// </summary>
+	public partial class MenuUI : MonoBehaviour
 	{
 		public BossPanel bossPanel;
 		public LeaderboardPanel leaderboardPanel;

@@ -44,16 +44,6 @@ namespace IdleDefense
 			purchaseCharacterPopup.setInfo(pHero, pSlot);
 		}
 
-		/// <summary>
-		/// What reward code calls for hero cards: the popup grants them free and closes after the
-		/// animation.
-		/// </summary>
-		public void rewardCharacter(CharacterData pHero, int pQuantity)
-		{
-			showPurchaseCharacterPopup(pHero, -1);
-			purchaseCharacterPopup.rewardCharacter(pQuantity);
-		}
-
 		public void showSkinManagerPanel(CharacterData pHero)
 		{
 			showPanel(skinManagerPanel);
