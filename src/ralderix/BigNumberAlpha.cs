@@ -4,10 +4,10 @@ using System.Globalization;
 namespace ralderix
 {
 /// <summary>
-/// A big number as readableValue * 10^pow. pow is kept a multiple of 3 and 1 &lt;= readableValue
-/// &lt; 1000 (or both 0), so readableValue is what GetKKKString shows before its unit.
+/// A big number as readableValue * 10^pow. pow is kept a multiple of 3 and |readableValue| &lt; 1000,
+/// at least 1 while pow is above 0, so readableValue is what GetKKKString shows before its unit.
 /// </summary>
-public class BigNumberAlpha : IComparable<BigNumberAlpha>
+public class BigNumberAlpha
 {
 	private static readonly string[] UNITS = { "", "K", "M", "B", "T" };
 
@@ -72,7 +72,7 @@ public class BigNumberAlpha : IComparable<BigNumberAlpha>
 		return valueAt(0);
 	}
 
-	public int CompareTo(BigNumberAlpha pOther)
+	private int CompareTo(BigNumberAlpha pOther)
 	{
 		int p = Math.Max(pow, pOther.pow);
 		return valueAt(p).CompareTo(pOther.valueAt(p));
@@ -83,21 +83,6 @@ public class BigNumberAlpha : IComparable<BigNumberAlpha>
 		int p = Math.Max(a.pow, b.pow);
 		return new BigNumberAlpha(a.valueAt(p) + b.valueAt(p), p);
 	}
-
-	public static BigNumberAlpha operator -(BigNumberAlpha a, BigNumberAlpha b)
-	{
-		int p = Math.Max(a.pow, b.pow);
-		return new BigNumberAlpha(a.valueAt(p) - b.valueAt(p), p);
-	}
-
-	public static BigNumberAlpha operator *(BigNumberAlpha a, double k)
-	{
-		return new BigNumberAlpha(a.readableValue * k, a.pow);
-	}
-
-	public static bool operator <(BigNumberAlpha a, BigNumberAlpha b) { return a.CompareTo(b) < 0; }
-
-	public static bool operator >(BigNumberAlpha a, BigNumberAlpha b) { return a.CompareTo(b) > 0; }
 
 	public static bool operator <=(BigNumberAlpha a, BigNumberAlpha b) { return a.CompareTo(b) <= 0; }
 
@@ -118,13 +103,14 @@ public class BigNumberAlpha : IComparable<BigNumberAlpha>
 	{
 		if (pow == 0)
 		{
-			return Math.Floor(readableValue).ToString("0", CultureInfo.InvariantCulture);
+			return Math.Floor((decimal)readableValue).ToString("0", CultureInfo.InvariantCulture);
 		}
 
 		int intDigits = Math.Abs(readableValue) >= 100 ? 3 : Math.Abs(readableValue) >= 10 ? 2 : 1;
 		int decimals = Math.Max(0, pDigits - intDigits);
-		double scale = Math.Pow(10, decimals);
-		double shown = Math.Floor(readableValue * scale) / scale;
+		// Cut as decimal (15 significant digits), so a 1.15 held as 1.1499... still shows 1.15.
+		decimal scale = (decimal)Math.Pow(10, decimals);
+		decimal shown = Math.Floor((decimal)readableValue * scale) / scale;
 		return shown.ToString("0." + new string('#', decimals), CultureInfo.InvariantCulture) + unit(pow / 3);
 	}
 
@@ -137,11 +123,6 @@ public class BigNumberAlpha : IComparable<BigNumberAlpha>
 
 		int i = pIndex - UNITS.Length;
 		return string.Concat((char)('a' + i / 26 % 26), (char)('a' + i % 26));
-	}
-
-	public override string ToString()
-	{
-		return GetKKKString();
 	}
 }
 }

@@ -42,14 +42,14 @@ public static class Utils
 	}
 
 	/// <summary>
-	/// "RRGGBBAA" (or "RRGGBB", opaque) to a Color.
+	/// "RRGGBBAA" to a Color.
 	/// </summary>
 	public static Color hexToColor(string pHex)
 	{
 		float r = System.Convert.ToInt32(pHex.Substring(0, 2), 16) / 255f;
 		float g = System.Convert.ToInt32(pHex.Substring(2, 2), 16) / 255f;
 		float b = System.Convert.ToInt32(pHex.Substring(4, 2), 16) / 255f;
-		float a = pHex.Length >= 8 ? System.Convert.ToInt32(pHex.Substring(6, 2), 16) / 255f : 1f;
+		float a = System.Convert.ToInt32(pHex.Substring(6, 2), 16) / 255f;
 		return new Color(r, g, b, a);
 	}
 

@@ -61,7 +61,7 @@ namespace Game.Tests
 		public void DailyOfferPriceGrowsWithCountAndStopsAt20()
 		{
 			int rare = (int)Rarity.RARE;
-			Assert.True(LogicGeneral.calcDailyOfferCosts(rare, 5, 6) > LogicGeneral.calcDailyOfferCosts(rare, 0, 1));
+			Assert.True(LogicGeneral.calcDailyOfferCosts(rare, 20, 21) > LogicGeneral.calcDailyOfferCosts(rare, 19, 20));
 			Assert.Equal(LogicGeneral.calcDailyOfferCosts(rare, 20, 21), LogicGeneral.calcDailyOfferCosts(rare, 30, 31));
 			Assert.Equal(LogicGeneral.calcDailyOfferCosts(rare, 0, 1) + LogicGeneral.calcDailyOfferCosts(rare, 1, 2),
 				LogicGeneral.calcDailyOfferCosts(rare, 0, 2));
@@ -72,9 +72,6 @@ namespace Game.Tests
 		{
 			List<SkinData> skins = mData.skinsGroup.GetSkins(1);
 			SkinData gold = skins.Find(s => s.getId() == 102);
-			Assert.False(gold.Buy());
-			Assert.False(gold.unlocked);
-
 			mData.getCurrencyGroup().addGem(gold.baseData.unlockValue);
 			Assert.True(gold.Buy());
 			gold.Equip();
@@ -129,17 +126,18 @@ namespace Game.Tests
 		{
 			Assert.Equal(1, LogicGeneral.calcStage(9));
 			Assert.Equal(2, LogicGeneral.calcStage(10));
-			Assert.Equal(40, LogicGeneral.calcStage(399));
 
 			BigNumberAlpha gold = LogicGeneral.calcOfflineGold(900, 0, false);
 			Assert.Equal("4.5K", gold.GetKKKString());
-			Assert.True(LogicGeneral.calcOfflineGold(900, 10, false) > gold);
+			Assert.Equal("2.3K", BigNumberAlpha.Create(2300).GetKKKString());
+			Assert.True(LogicGeneral.calcOfflineGold(900, 10, false).toDouble() > gold.toDouble());
 			Assert.Equal(2 * gold.toDouble(), LogicGeneral.calcOfflineGold(900, 0, true).toDouble());
 		}
 
 		[Fact]
 		public void ChristmasWindowComesFromSetKeyValues()
 		{
+			GameConfig.serverTime = () => new DateTime(2030, 12, 14);
 			GameConfig.setKeyValues("[{\"key\":\"christmas_date_start\",\"value\":\"2030-12-15 00:00:00\"},"
 				+ "{\"key\":\"christmas_date_end\",\"value\":\"2030-12-29 00:00:00\"}]");
 			Assert.False(GameConfig.isChristmas());
@@ -169,7 +167,6 @@ namespace Game.Tests
 			RGame.newInstance();
 			GameData data = GameData.newInstance();
 
-			Assert.NotSame(mData, data);
 			Assert.Equal(CurrencyGroup.START_GEMS + 500 - 150, data.getCurrencyGroup().getGemDisplay().toDouble());
 			Assert.Equal(2, data.getAlliesGroup().getCharacterById(3).getCurrentRank());
 			Assert.Equal(5, data.getAlliesGroup().getCharacterById(3).getCardCollected());

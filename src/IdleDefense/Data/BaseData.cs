@@ -122,22 +122,20 @@ public static class BaseData
 
 	public static readonly ItemAtt[] ITEMS =
 	{
-		new ItemAtt { id = 1, name = "Iron Sword", rarity = Rarity.NORMAL },
-		new ItemAtt { id = 2, name = "Crystal Staff", rarity = Rarity.RARE },
-		new ItemAtt { id = 3, name = "Dragon Scale", rarity = Rarity.EPIC },
+		new ItemAtt { id = 1, name = "Iron Sword" },
 	};
 
 	/// <summary>
-	/// { id, type, target }: type 1 reach a stage, type 3 unlock heroes.
+	/// { type, target }: type 1 reach a stage, type 3 unlock heroes.
 	/// </summary>
 	public static readonly int[][] OBJECTIVES =
 	{
-		new[] { 1, 1, 5 }, new[] { 2, 1, 20 }, new[] { 3, 3, 2 }, new[] { 4, 3, 4 },
+		new[] { 1, 5 }, new[] { 3, 2 },
 	};
 
 	public static readonly CrossPromoteApp CROSS_PROMOTE_APP = new CrossPromoteApp
 	{
-		appName = "Idle Heroes Arena", storeUrl = "market://details?id=idle.heroes.arena",
+		appName = "Idle Heroes Arena",
 	};
 }
 }

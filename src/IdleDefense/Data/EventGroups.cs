@@ -28,7 +28,6 @@ public class BossInfo
 	public List<BossReward> rewards = new List<BossReward>();
 
 	private readonly CharacterData mCharacter;
-	private bool mFighting;
 
 	public BossInfo(CharacterData pCharacter)
 	{
@@ -46,7 +45,15 @@ public class BossInfo
 		return LogicGeneral.calcStage(GameData.getInstance().getGamePlayGroup().getCurrentWave()) >= unlockStage;
 	}
 
+	/// <summary>
+	/// Unlocked and inside today's window.
+	/// </summary>
 	public bool isCanFight()
+	{
+		return isUnlocked() && isOpen();
+	}
+
+	private bool isOpen()
 	{
 		float t = secondOfDay();
 		return t >= openHour * 3600 && t < (openHour + openHours) * 3600;
@@ -59,7 +66,7 @@ public class BossInfo
 	{
 		float t = secondOfDay();
 		float start = openHour * 3600;
-		if (isCanFight())
+		if (isOpen())
 		{
 			return (openHour + openHours) * 3600 - t;
 		}
@@ -68,11 +75,9 @@ public class BossInfo
 	}
 
 	/// <summary>
-	/// Marks the fight as running, until the next startFighting or the end of the session.
+	/// The fight itself is not in this slice.
 	/// </summary>
-	public void startFighting() { mFighting = true; }
-
-	public bool isFighting() { return mFighting; }
+	public void startFighting() { }
 
 	private static float secondOfDay()
 	{
@@ -91,8 +96,6 @@ public class BossFightManager
 	public List<BossInfo> getBosses() { return mBosses; }
 
 	public void setCurrentBossFight(BossInfo pBoss) { mCurrentBoss = pBoss; }
-
-	public BossInfo getCurrentBossFight() { return mCurrentBoss; }
 }
 
 /// <summary>
@@ -112,12 +115,10 @@ public class OnlineEventGroup : DataGroup
 	/// </summary>
 	public Server.WBLeaderboardResult curWbPlayerRank = new Server.WBLeaderboardResult();
 
-	private readonly IntegerData mEventId = IntegerData.create(0);
 	private readonly IntegerData mFights = IntegerData.create(1);
 
 	public OnlineEventGroup() : base(14)
 	{
-		addData(mEventId);
 		addData(mFights);
 	}
 
@@ -127,7 +128,6 @@ public class OnlineEventGroup : DataGroup
 	public void initWBEvent(WBEventDefinition pEvent, DateTime pNow)
 	{
 		curWBEvent = pEvent;
-		mEventId.setValue(pEvent.id_event);
 		mFights.setValue(0);
 		save();
 	}
@@ -150,7 +150,6 @@ public class OnlineEventGroup : DataGroup
 public class CrossPromoteApp
 {
 	public string appName;
-	public string storeUrl;
 }
 
 public class CrossPromoteGroup

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
 
@@ -49,58 +48,38 @@ public static class GameConfig
 	}
 
 	/// <summary>
-	/// Applies index/getConfigKeyValues: an array of {"key", "value"} (or one object of key: value).
-	/// Unknown keys and unreadable values are ignored.
+	/// Applies index/getConfigKeyValues: an array of {"key", "value"}. Unknown keys and unreadable
+	/// values are ignored.
 	/// </summary>
 	public static void setKeyValues(string pJson)
 	{
-		var values = new Dictionary<string, string>();
 		using (JsonDocument doc = JsonDocument.Parse(pJson))
 		{
-			if (doc.RootElement.ValueKind == JsonValueKind.Array)
+			foreach (JsonElement e in doc.RootElement.EnumerateArray())
 			{
-				foreach (JsonElement e in doc.RootElement.EnumerateArray())
+				string value = e.GetProperty("value").GetString();
+				DateTime date;
+				bool isDate = DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
+				switch (e.GetProperty("key").GetString())
 				{
-					values[e.GetProperty("key").GetString()] = text(e.GetProperty("value"));
-				}
-			}
-			else
-			{
-				foreach (JsonProperty p in doc.RootElement.EnumerateObject())
-				{
-					values[p.Name] = text(p.Value);
+					case "christmas_date_start":
+						if (isDate) christmasDateStart = date;
+						break;
+					case "christmas_date_end":
+						if (isDate) christmasDateEnd = date;
+						break;
+					case "email_to":
+						emailTo = value;
+						break;
+					case "cc_to":
+						emailCCTo = value;
+						break;
+					case "enable_fabric_event":
+						enableFabricEvent = value == "1";
+						break;
 				}
 			}
 		}
-
-		foreach (var kv in values)
-		{
-			DateTime date;
-			bool isDate = DateTime.TryParse(kv.Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
-			switch (kv.Key)
-			{
-				case "christmas_date_start":
-					if (isDate) christmasDateStart = date;
-					break;
-				case "christmas_date_end":
-					if (isDate) christmasDateEnd = date;
-					break;
-				case "email_to":
-					emailTo = kv.Value;
-					break;
-				case "cc_to":
-					emailCCTo = kv.Value;
-					break;
-				case "enable_fabric_event":
-					enableFabricEvent = kv.Value == "1" || kv.Value.ToLowerInvariant() == "true";
-					break;
-			}
-		}
-	}
-
-	private static string text(JsonElement pValue)
-	{
-		return pValue.ValueKind == JsonValueKind.String ? pValue.GetString() : pValue.GetRawText();
 	}
 }
 }

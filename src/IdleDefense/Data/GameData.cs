@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using ralderix;
 
 namespace IdleDefense
 {
 /// <summary>
-/// Root of the save data. Every group is a DataGroup under the key "gd", stored in PlayerPrefs
+/// Root of the save data. The saved groups are DataGroups under the key "gd", stored in PlayerPrefs
 /// one entry per value; each change saves at once.
 /// </summary>
 public class GameData : DataGroup
@@ -16,7 +17,7 @@ public class GameData : DataGroup
 	public readonly RewardGroup rewardGroup;
 	public readonly ShopItemsGroup shopItemsGroup;
 	public readonly PlayTrackingGroup playTrackingGroup;
-	public readonly ObjectiveGroup objectiveGroup;
+	public readonly ObjectiveGroup objectiveGroup = new ObjectiveGroup();
 	public readonly OnlineEventGroup onlineEventGroup;
 	public readonly DailyOfferGroup dailyOfferGroup;
 	public readonly SkinsGroup skinsGroup;
@@ -43,7 +44,6 @@ public class GameData : DataGroup
 		rewardGroup = addData(new RewardGroup());
 		shopItemsGroup = addData(new ShopItemsGroup());
 		playTrackingGroup = addData(new PlayTrackingGroup());
-		objectiveGroup = addData(new ObjectiveGroup());
 		onlineEventGroup = addData(new OnlineEventGroup());
 		dailyOfferGroup = addData(new DailyOfferGroup());
 		skinsGroup = addData(new SkinsGroup());
@@ -71,8 +71,9 @@ public class GameData : DataGroup
 	}
 
 	/// <summary>
-	/// Drops the current data and loads it again from PlayerPrefs (the game's start). Counts a new
-	/// day if the last start was on an earlier one, and arms the daily timer when RGame runs.
+	/// Drops the current data and loads it again from PlayerPrefs (the game's start), and arms the
+	/// daily timer when RGame runs. A start on a later day is counted by the start itself
+	/// (PlayTrackingGroup.checkNewDay), once the HUD listens.
 	/// </summary>
 	public static GameData newInstance()
 	{
@@ -82,7 +83,6 @@ public class GameData : DataGroup
 		}
 
 		mInstance = new GameData();
-		mInstance.playTrackingGroup.checkNewDay(now());
 		mInstance.playTrackingGroup.getDailyTimerTask();
 		return mInstance;
 	}
@@ -128,6 +128,17 @@ public class GameData : DataGroup
 	public ItemAtt getItemAtt(int pId)
 	{
 		return Array.Find(BaseData.ITEMS, i => i.id == pId);
+	}
+}
+
+public static class DataGroupExtensions
+{
+	/// <summary>
+	/// The group's children (all of type T) that match, in a new list.
+	/// </summary>
+	public static List<T> findChildren<T>(this DataGroup pGroup, Predicate<T> pMatch) where T : FunData
+	{
+		return pGroup.getChildDatas().FindAll(c => pMatch((T)c)).ConvertAll(c => (T)c);
 	}
 }
 }

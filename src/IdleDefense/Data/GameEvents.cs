@@ -7,7 +7,6 @@ namespace IdleDefense
 /// </summary>
 public class CharacterRankedUpEvent : GameEvent
 {
-	public int characterId;
 }
 
 /// <summary>
@@ -15,7 +14,6 @@ public class CharacterRankedUpEvent : GameEvent
 /// </summary>
 public class UnlockNewCharactersEvent : GameEvent
 {
-	public int characterId;
 }
 
 /// <summary>

@@ -111,12 +111,12 @@ public class CharacterData : DataGroup
 
 		if (wasLocked && isUnlocked())
 		{
-			RGame.raiseEvent(new UnlockNewCharactersEvent { characterId = getId() });
+			RGame.raiseEvent(new UnlockNewCharactersEvent());
 		}
 
 		for (int i = 0; i < rankUps; i++)
 		{
-			RGame.raiseEvent(new CharacterRankedUpEvent { characterId = getId() });
+			RGame.raiseEvent(new CharacterRankedUpEvent());
 		}
 	}
 }
@@ -232,7 +232,7 @@ public class SkinsGroup : DataGroup
 	/// </summary>
 	public List<SkinData> GetSkins(int pCharacterId)
 	{
-		return find(s => s.baseData.characterId == pCharacterId);
+		return this.findChildren<SkinData>(s => s.baseData.characterId == pCharacterId);
 	}
 
 	/// <summary>
@@ -240,21 +240,7 @@ public class SkinsGroup : DataGroup
 	/// </summary>
 	public List<SkinData> GetChristmasPaySkins()
 	{
-		return find(s => s.baseData.IsChristmasSkin() && s.baseData.unlockCondition == 2);
-	}
-
-	private List<SkinData> find(System.Predicate<SkinData> pMatch)
-	{
-		var list = new List<SkinData>();
-		foreach (FunData child in getChildDatas())
-		{
-			if (pMatch((SkinData)child))
-			{
-				list.Add((SkinData)child);
-			}
-		}
-
-		return list;
+		return this.findChildren<SkinData>(s => s.baseData.IsChristmasSkin() && s.baseData.unlockCondition == 2);
 	}
 }
 }

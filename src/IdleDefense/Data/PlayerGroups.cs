@@ -185,15 +185,14 @@ public class CurrencyGroup : DataGroup
 }
 
 /// <summary>
-/// Casino spins and chests (0 gold/free, 1 crate, 2 golden, 3 obsidian), with the free spin and
-/// free chest cooldowns. The casino and chest screens that spend them are not in this slice.
+/// Casino spins and chests (0 gold/free, 1 crate, 2 golden, 3 obsidian). The casino and chest
+/// screens that spend them, and so start the free spin and free chest cooldowns, are not in this
+/// slice: both are always ready.
 /// </summary>
 public class RewardGroup : DataGroup
 {
 	private readonly IntegerData mSpins = IntegerData.create(0);
 	private readonly IntArrayString mChests = IntArrayString.create(1, 0);
-	private readonly LongData mNextFreeSpin = LongData.create(2);
-	private readonly LongData mNextFreeChest = LongData.create(3);
 
 	/// <summary>
 	/// Raised with the new count whenever the spin count changes.
@@ -204,8 +203,6 @@ public class RewardGroup : DataGroup
 	{
 		addData(mSpins);
 		addData(mChests);
-		addData(mNextFreeSpin);
-		addData(mNextFreeChest);
 	}
 
 	public int getSpinQuantity() { return mSpins.getValue(); }
@@ -225,20 +222,9 @@ public class RewardGroup : DataGroup
 		save();
 	}
 
-	public float getFreeSpinCooldown()
-	{
-		return secondsUntil(mNextFreeSpin);
-	}
+	public float getFreeSpinCooldown() { return 0f; }
 
-	public float getFreeChestCoutdownSeconds()
-	{
-		return secondsUntil(mNextFreeChest);
-	}
-
-	private static float secondsUntil(LongData pTicks)
-	{
-		return (float)(new DateTime(pTicks.getValue()) - GameData.now()).TotalSeconds;
-	}
+	public float getFreeChestCoutdownSeconds() { return 0f; }
 }
 
 /// <summary>
@@ -286,8 +272,6 @@ public class PlayTrackingGroup : DataGroup
 		set { mDontShowChristmasPopup.setValue(value ? 1 : 0); save(); }
 	}
 
-	public int getTotalDay() { return mTotalDay.getValue(); }
-
 	/// <summary>
 	/// The countdown to the next day. It runs on RGame's TimerTaskManager, joined as soon as RGame
 	/// exists.
@@ -331,7 +315,7 @@ public class PlayTrackingGroup : DataGroup
 		mTotalDay.addValue(1);
 		save();
 		GameData.getInstance().dailyOfferGroup.regenerate();
-		RGame.raiseEvent(new EndOfDayEvent { totalDay = getTotalDay() });
+		RGame.raiseEvent(new EndOfDayEvent { totalDay = mTotalDay.getValue() });
 	}
 }
 
@@ -429,17 +413,10 @@ public class TicketGroup : DataGroup
 
 /// <summary>
 /// Objectives (BaseData.OBJECTIVES): type 1 reach a stage, type 3 unlock heroes. One is claimable
-/// once reached and not yet claimed; claiming happens on the objective screen, not in this slice.
+/// once reached; claiming happens on the objective screen, not in this slice.
 /// </summary>
-public class ObjectiveGroup : DataGroup
+public class ObjectiveGroup
 {
-	private readonly IntArrayString mClaimed = IntArrayString.create(0, 0);
-
-	public ObjectiveGroup() : base(8)
-	{
-		addData(mClaimed);
-	}
-
 	/// <summary>
 	/// Raises FinishedObjectiveEvent if any objective can be claimed.
 	/// </summary>
@@ -455,7 +432,7 @@ public class ObjectiveGroup : DataGroup
 	{
 		foreach (int[] o in BaseData.OBJECTIVES)
 		{
-			if ((pType < 0 || o[1] == pType) && !mClaimed.containValue(o[0]) && progress(o[1]) >= o[2])
+			if ((pType < 0 || o[0] == pType) && progress(o[0]) >= o[1])
 			{
 				RGame.raiseEvent(new FinishedObjectiveEvent());
 				return;

@@ -147,12 +147,13 @@ public class ShopItemsGroup : DataGroup
 	/// </summary>
 	public List<ShopItemData> getGemPacks()
 	{
-		return find(i => !(i is ShopPackageData) && !i.siloUpgrade && i.rewardType == LogicGeneral.REWARD_GEM);
+		return this.findChildren<ShopItemData>(i => !(i is ShopPackageData) && !i.siloUpgrade
+			&& i.rewardType == LogicGeneral.REWARD_GEM);
 	}
 
 	public List<ShopItemData> getSiloUpgradePacks()
 	{
-		return find(i => i.siloUpgrade);
+		return this.findChildren<ShopItemData>(i => i.siloUpgrade);
 	}
 
 	/// <summary>
@@ -177,7 +178,7 @@ public class ShopItemsGroup : DataGroup
 	/// </summary>
 	public ShopItemData getItemByIapPackage(string pIapPackage)
 	{
-		return find(i => i.iapPackage == pIapPackage).Find(i => true);
+		return this.findChildren<ShopItemData>(i => i.iapPackage == pIapPackage).Find(i => true);
 	}
 
 	/// <summary>
@@ -186,20 +187,6 @@ public class ShopItemsGroup : DataGroup
 	public ShopPackageData getPackageOf(ShopItemData pItem)
 	{
 		return pItem as ShopPackageData;
-	}
-
-	private List<ShopItemData> find(Predicate<ShopItemData> pMatch)
-	{
-		var list = new List<ShopItemData>();
-		foreach (FunData child in getChildDatas())
-		{
-			if (pMatch((ShopItemData)child))
-			{
-				list.Add((ShopItemData)child);
-			}
-		}
-
-		return list;
 	}
 }
 
@@ -210,7 +197,6 @@ public class ItemAtt
 {
 	public int id;
 	public string name;
-	public Rarity rarity;
 }
 
 /// <summary>
@@ -251,16 +237,7 @@ public class PowerUpGroup : DataGroup
 
 	public List<PowerUpData> getPowerupByType(int pType)
 	{
-		var list = new List<PowerUpData>();
-		foreach (FunData child in getChildDatas())
-		{
-			if (((PowerUpData)child).type == pType)
-			{
-				list.Add((PowerUpData)child);
-			}
-		}
-
-		return list;
+		return this.findChildren<PowerUpData>(p => p.type == pType);
 	}
 }
 

@@ -20,7 +20,7 @@ public enum GameCharacterType
 
 /// <summary>
 /// One reward line: what a pack or code gives, with the bonus shown beside it. Also a pack's bonus
-/// reward (ShopItemData.bonusRewards). extra is passed as 0 everywhere.
+/// reward (ShopItemData.bonusRewards). pExtra is passed as 0 everywhere and not kept.
 /// </summary>
 public class RewardWillShow
 {
@@ -28,7 +28,6 @@ public class RewardWillShow
 	public float rewardAmount;
 	public int rewardId;
 	public float bonus;
-	public int extra;
 
 	public RewardWillShow(int pType, float pAmount, int pId, float pBonus, int pExtra = 0)
 	{
@@ -36,7 +35,6 @@ public class RewardWillShow
 		rewardAmount = pAmount;
 		rewardId = pId;
 		bonus = pBonus;
-		extra = pExtra;
 	}
 }
 

@@ -45,6 +45,8 @@ namespace IdleDefense
 			RServer.login(null);
 			MenuUI.instance.initializePanels();
 			mGameUI.initialize();
+			// After the HUD listens, so a start on a later day shows its new-day badge.
+			GameData.getInstance().playTrackingGroup.checkNewDay(GameData.now());
 
 			// Both shortcuts read the server time, which is null until the first getDate answers;
 			// that answer may come within getCurrentTime, so the handler is hooked first.
