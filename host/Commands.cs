@@ -25,10 +25,13 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Presses the button at path as a tap would: only when it is shown and live.
+		/// Presses the button at path as a tap would: only when it is shown and live, and not while
+		/// SuperUI's full-screen processing layer covers it (only SuperUI's error popup lies above).
 		/// </summary>
 		public static bool click(GameObject root, string path)
 		{
+			GameObject processing = find(root, "Canvas/SuperUI/Processing");
+			if (processing != null && processing.activeInHierarchy && !path.StartsWith("Canvas/SuperUI/")) return false;
 			GameObject go = find(root, path);
 			Button button = go == null ? null : go.GetComponent<Button>();
 			if (button == null || !isLive(button)) return false;
@@ -70,7 +73,7 @@ namespace Host
 
 		static void print(Transform t, int pDepth, StringBuilder sb)
 		{
-			if (!t.gameObject.activeSelf) return;
+			if (!t.gameObject.activeInHierarchy) return;
 			sb.Append(' ', pDepth * 2).Append(t.name);
 			Text text = t.GetComponent<Text>();
 			if (text != null && text.enabled) sb.Append(" \"").Append(text.text).Append('"');

@@ -22,7 +22,6 @@ namespace GameServer
 	{
 		public const int EVENT_ID = 1;
 		public const string GIFT_CODE = "WELCOME100";
-		public static readonly string[] TIER_NAMES = { "Top 1", "Top 2", "Top 3", "Top 4-10", "Top 11-100", "Top 10%", "Top 25%", "Top 50%", "Participate" };
 		static readonly float[] TIER_GEMS = { 500, 300, 200, 100, 50, 30, 20, 10, 5 };
 
 		class Player
@@ -40,7 +39,7 @@ namespace GameServer
 		readonly Dictionary<string, Func<Fields, object>> mEndpoints;
 		readonly Dictionary<string, Player> mByServiceId = new Dictionary<string, Player>();
 		readonly List<Player> mPlayers = new List<Player>();
-		readonly DateTime mEventStart = DateTime.Today;
+		readonly DateTime mChristmasStart = DateTime.Today;
 		long mPostCount;
 		HttpListener mListener;
 
@@ -52,8 +51,8 @@ namespace GameServer
 			{
 				["index/getdate"] = f => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
 				["index/getConfigKeyValues"] = f => new[] { keyValue("enable_fabric_event", "1"),
-					keyValue("christmas_date_start", mEventStart.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)),
-					keyValue("christmas_date_end", mEventStart.AddDays(14).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)) },
+					keyValue("christmas_date_start", mChristmasStart.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)),
+					keyValue("christmas_date_end", mChristmasStart.AddDays(14).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)) },
 				["player/autologin"] = login,
 				["player/useGiftCode"] = useGiftCode,
 				["event_world_boss/getCurrentEvent"] = f => new[] { eventInfo() },
@@ -68,7 +67,7 @@ namespace GameServer
 				["event_world_boss/getAllRewards"] = f =>
 				{
 					checkEvent(f);
-					return Enumerable.Range(1, 9).Select(t => new { id_reward_group = t, name = TIER_NAMES[t - 1], reward_type = 1, reward_amount = TIER_GEMS[t - 1], reward_id = 0 });
+					return Enumerable.Range(1, 9).Select(t => new { id_reward_group = t, reward_type = 1, reward_amount = TIER_GEMS[t - 1], reward_id = 0 });
 				},
 			};
 		}
@@ -212,11 +211,9 @@ namespace GameServer
 			return new[] { new { result = "success", reward_type = 1, reward_amount = 100f, reward_id = 0 } };
 		}
 
-		object eventInfo()
+		static object eventInfo()
 		{
-			var format = "yyyy-MM-dd HH:mm:ss";
-			return new { id_event = EVENT_ID, name = "World Boss", start_date = mEventStart.ToString(format, CultureInfo.InvariantCulture),
-				end_date = mEventStart.AddDays(7).ToString(format, CultureInfo.InvariantCulture) };
+			return new { id_event = EVENT_ID };
 		}
 
 		object postScore(Fields pFields)
@@ -275,8 +272,8 @@ namespace GameServer
 				id_reward_group = rank > 0 ? tierOf(rank, pRanked.Count) : 0 };
 		}
 
-		/// <summary>Reward tiers 1-9, named by TIER_NAMES.</summary>
-		public static int tierOf(int pRank, int pCount)
+		/// <summary>Reward tiers 1-9: top 1, 2, 3, 4-10, 11-100, 10%, 25%, 50%, the rest.</summary>
+		static int tierOf(int pRank, int pCount)
 		{
 			if (pRank <= 3) return pRank;
 			if (pRank <= 10) return 4;

@@ -29,6 +29,19 @@ namespace Game.Tests
 			FrameDriver.Reset();
 		}
 
+		/// <summary>
+		/// Steps frames, each with a moment of real time for the server stand-in, until pDone.
+		/// </summary>
+		protected static void stepUntil(Func<bool> pDone, int pFrames = 300)
+		{
+			for (int i = 0; i < pFrames && !pDone(); i++)
+			{
+				FrameDriver.Step();
+				System.Threading.Thread.Sleep(2);
+			}
+			Assert.True(pDone(), "no answer from the server");
+		}
+
 		public virtual void Dispose()
 		{
 			FrameDriver.Reset();

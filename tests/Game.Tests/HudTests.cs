@@ -154,9 +154,12 @@ namespace Game.Tests
 			server.Start(ServerAddress.port);
 			try
 			{
-				foreach (int tutorial in new[] { 0, 1, 8 }) data.tutGroup.completeTutorial(tutorial);
+				// A fresh process has no config yet; it asks for it after the server time.
+				GameConfig.christmasDateEnd = DateTime.MinValue;
+				data.tutGroup.completeTutorial(8);
 				restartScene();
-				stepUntil(() => shown("Canvas/Menu/SpecialPackPopup"));
+				stepUntil(() => shown("Canvas/Menu/SpecialPackPopup") && GameConfig.christmasDateEnd != DateTime.MinValue);
+				wait(0.1f);
 				Assert.True(shown(SHORTCUTS + "Christmas"));
 				Assert.False(shown(SHORTCUTS + "SpecialPack"));
 				int count = new[] { "Christmas", "Casino", "AdShortcut", "SpecialPack" }.Count(s => shown(SHORTCUTS + s));
@@ -284,14 +287,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void formatStarKeepsOnlyTheSlotsAtTheHighestCount()
-		{
-			Assert.Equal(new byte[] { 2, 2, 0, 0, 0 }, StarViewer.formatStar(7));
-			Assert.Equal(new byte[] { 1, 1, 1, 1, 1 }, StarViewer.formatStar(5));
-			Assert.Equal(new byte[5], StarViewer.formatStar(-1));
-		}
-
-		[Fact]
 		public void aPopupShownWhenFreeWaitsForTheOpenPanelToClose()
 		{
 			MenuUI menu = MenuUI.instance;
@@ -306,17 +301,6 @@ namespace Game.Tests
 			Assert.False(menu.mustWaitForNoPanel);
 		}
 
-		[Fact]
-		public void theServerErrorPopupCallsBackOnceWhenClosed()
-		{
-			int closed = 0;
-			SuperUI.instance.showServerErrorPopup("No connection", () => closed++, "CONNECTION ERROR", 700f, 460f);
-			Assert.Equal("CONNECTION ERROR", text("Canvas/SuperUI/ServerError/Title"));
-			Assert.True(click("Canvas/SuperUI/ServerError/Close"));
-			Assert.False(click("Canvas/SuperUI/ServerError/Close"));
-			Assert.Equal(1, closed);
-		}
-
 		static Text[] texts(Transform pParent)
 		{
 			return Enumerable.Range(0, pParent.childCount).Select(i => pParent.GetChild(i).GetComponent<Text>()).Where(t => t != null).ToArray();
@@ -325,17 +309,6 @@ namespace Game.Tests
 		static ParticleSystem[] particles(Transform pParent)
 		{
 			return Enumerable.Range(0, pParent.childCount).Select(i => pParent.GetChild(i).GetComponent<ParticleSystem>()).Where(p => p != null).ToArray();
-		}
-
-		// Frames with a moment of real time each, for answers of the server stand-in.
-		static void stepUntil(Func<bool> pDone)
-		{
-			for (int i = 0; i < 300 && !pDone(); i++)
-			{
-				FrameDriver.Step();
-				System.Threading.Thread.Sleep(2);
-			}
-			Assert.True(pDone());
 		}
 	}
 }

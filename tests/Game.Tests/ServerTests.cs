@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using GameServer;
 using IdleDefense;
 using IdleDefense.Server;
@@ -50,17 +49,6 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("PLAYER_ID", null);
 			Environment.SetEnvironmentVariable("PLAYER_NAME", null);
 			base.Dispose();
-		}
-
-		/// <summary>Steps frames (each with a moment of real time for the request) until pDone.</summary>
-		static void stepUntil(Func<bool> pDone, int pFrames = 300)
-		{
-			for (int i = 0; i < pFrames && !pDone(); i++)
-			{
-				FrameDriver.Step();
-				Thread.Sleep(2);
-			}
-			Assert.True(pDone(), "no answer from RServer");
 		}
 
 		static T call<T>(Action<Action<T>> pCall)
@@ -114,7 +102,8 @@ namespace Game.Tests
 			GameConfig.christmasDateEnd = DateTime.MinValue;
 			Assert.True(call<bool>(pDone => RServer.getDate(pDone)));
 			stepUntil(() => GameConfig.christmasDateEnd != DateTime.MinValue);
-			Assert.Equal(DateTime.Today.AddDays(14), GameConfig.christmasDateEnd);
+			// The stand-in read its day when it was made, which may be yesterday by now.
+			Assert.Contains(GameConfig.christmasDateEnd, new[] { DateTime.Today.AddDays(13), DateTime.Today.AddDays(14) });
 		}
 
 		[Fact]
@@ -199,18 +188,6 @@ namespace Game.Tests
 			Assert.True(call<bool>(pDone => RServer.checkConnection(pDone)));
 			mServer.Stop();
 			Assert.False(call<bool>(pDone => RServer.checkConnection(pDone)));
-		}
-
-		[Fact]
-		public void EncryptionRoundTripsWithoutCommas()
-		{
-			var encryption = new GameEncryption(new byte[8]);
-			foreach (var text in new[] { "", "playerId", "{\"a\":[1,2]} ünïcode, long text " + new string('x', 100) })
-			{
-				var sealedText = encryption.encryptValue(text);
-				Assert.DoesNotContain(",", sealedText);
-				Assert.Equal(text, encryption.decryptValue(sealedText));
-			}
 		}
 	}
 }

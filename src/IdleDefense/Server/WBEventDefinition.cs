@@ -1,8 +1,7 @@
 namespace IdleDefense
 {
 	/// <summary>
-	/// A world-boss event as the server describes it; the field names are its JSON keys (the
-	/// server also sends name and dates, which nothing reads).
+	/// A world-boss event as the server describes it; the field names are its JSON keys.
 	/// </summary>
 	[System.Serializable]
 	public class WBEventDefinition

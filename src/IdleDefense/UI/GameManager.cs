@@ -1,12 +1,14 @@
 using System;
 using ralderix;
 using UnityEngine;
+using Utilities.Common;
 
 namespace IdleDefense
 {
 	/// <summary>
 	/// The game's bootstrap. Its start makes RGame, loads the save, turns sound on, signs the player
-	/// in to the server, initializes MenuUI's panels and the HUD, then offers the Christmas and starter-pack shortcuts once the server time is known.
+	/// in to the server, initializes MenuUI's panels and the HUD, then offers the starter-pack
+	/// shortcut once the server time is known and the Christmas one once the config is too.
 	/// </summary>
 	public class GameManager : MonoBehaviour
 	{
@@ -14,10 +16,6 @@ namespace IdleDefense
 
 		[SerializeField]
 		GameUI mGameUI;
-
-		// Chance in percent that the start offers the starter pack.
-		[SerializeField]
-		float mShowStarterPackPercent = 100f;
 
 		// 0 is the normal idle game; any other value is a boss session.
 		int mGameMode;
@@ -72,11 +70,11 @@ namespace IdleDefense
 
 		void onReceivedServerTime(DateTime pTime)
 		{
-			RServer.onReceivedServerTime -= onReceivedServerTime;
 			if (mShortcutsOffered) return;
 			mShortcutsOffered = true;
-			mGameUI.ShowChristmasNotification();
-			mGameUI.checkToShowStarterPackButton(mShowStarterPackPercent);
+			// RServer asks for the config (the Christmas window) only after raising the time.
+			WaitUtil.Start(mGameUI.ShowChristmasNotification, () => GameConfig.christmasDateEnd != DateTime.MinValue);
+			mGameUI.checkToShowStarterPackButton(100f);
 		}
 	}
 }

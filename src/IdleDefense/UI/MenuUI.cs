@@ -22,7 +22,7 @@ namespace IdleDefense
 		public BasePanel quitSessionPanel;
 
 		// Hold the next popup shown through showPanelWhenFree until no popup and no panel are open;
-		// they clear when it shows. This slice runs no tutorial, so mustWaitForTutorial always holds.
+		// they clear when it shows. This slice runs no tutorial, so isFree ignores mustWaitForTutorial.
 		public bool mustWaitForTutorial;
 		public bool mustWaitForNoPopup;
 		public bool mustWaitForNoPanel;
