@@ -14,7 +14,7 @@ namespace Host
 			// The server stand-in on this machine, unless the setting names another.
 			if (Environment.GetEnvironmentVariable("SERVER_URL") == null)
 			{
-				Environment.SetEnvironmentVariable("SERVER_URL", "http://127.0.0.1:8080/semi_heroes_frontend");
+				Environment.SetEnvironmentVariable("SERVER_URL", "http://127.0.0.1:8080/frontend");
 			}
 			GameObject scene = SceneBuilder.build();
 			FrameDriver.Step();

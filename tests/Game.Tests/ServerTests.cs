@@ -25,7 +25,7 @@ namespace Game.Tests
 			probe.Start();
 			port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			Environment.SetEnvironmentVariable("SERVER_URL", "http://127.0.0.1:" + port + "/semi_heroes_frontend");
+			Environment.SetEnvironmentVariable("SERVER_URL", "http://127.0.0.1:" + port + "/frontend");
 		}
 	}
 
