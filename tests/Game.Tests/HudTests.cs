@@ -124,10 +124,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void theFirstDayRaisesNoStoreBadge()
+		public void theFirstDayRaisesNoStoreBadgeAndAStartOnALaterDayDoes()
 		{
-			ralderix.RGame.raiseEvent(new EndOfDayEvent { totalDay = 1 });
 			Assert.False(shown(BUTTONS + "Store/Badge"));
+
+			// The save says the last day played was yesterday.
+			ralderix.IntegerData lastDay = (ralderix.IntegerData)typeof(PlayTrackingGroup)
+				.GetField("mLastDay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.GetValue(data.playTrackingGroup);
+			lastDay.setValue(lastDay.getValue() - 1);
+			data.playTrackingGroup.save();
+			restartScene();
+			Assert.True(shown(BUTTONS + "Store/Badge"));
 		}
 
 		[Fact]
