@@ -6,7 +6,8 @@ using UnityEngine.UI;
 namespace Host
 {
 	/// <summary>
-	/// What a player does and sees, by object path (names from the root joined by '/').
+	/// What a player does and sees, by object path (names from the root joined by '/'; "Name#2" is the
+	/// second child of that name).
 	/// </summary>
 	public static class Commands
 	{
@@ -64,9 +65,13 @@ namespace Host
 
 		static Transform child(Transform pParent, string pName)
 		{
+			int mark = pName.LastIndexOf('#');
+			int nth;
+			if (mark < 0 || !int.TryParse(pName.Substring(mark + 1), out nth)) nth = 1;
+			else pName = pName.Substring(0, mark);
 			for (int i = 0; i < pParent.childCount; i++)
 			{
-				if (pParent.GetChild(i).name == pName) return pParent.GetChild(i);
+				if (pParent.GetChild(i).name == pName && --nth == 0) return pParent.GetChild(i);
 			}
 			return null;
 		}

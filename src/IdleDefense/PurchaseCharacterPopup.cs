@@ -224,8 +224,8 @@ namespace IdleDefense
             if (currencyGroup.payGem(BigNumberAlpha.Create(mOption1Cost)))
             {
                 SoundManager.PlayUISFX(SoundsCollection.KEY.card_offer_bought);
-                process(mOption1Amount, false);
                 RFirebaseManager.LogEvent("total_gem_spent_to_offer", "total_gem", mOption1Cost, true);
+                process(mOption1Amount, false);
             }
         }
 
@@ -235,8 +235,8 @@ namespace IdleDefense
             if (currencyGroup.payGem(BigNumberAlpha.Create(mOption2Cost)))
             {
                 SoundManager.PlayUISFX(SoundsCollection.KEY.card_offer_bought);
-                process(mOption2Amount, false);
                 RFirebaseManager.LogEvent("total_gem_spent_to_offer", "total_gem", mOption2Cost, true);
+                process(mOption2Amount, false);
             }
         }
 
@@ -315,6 +315,7 @@ namespace IdleDefense
                 updateRankInfo(nextTarget, nextTarget, currentRank);
                 currentRank += 1;
                 currentRank += offsetRank;
+                offsetRank = 0;
                 yield return StartCoroutine(iEPlayRankUpFX(currentRank));
                 updateRankInfo(nextTarget, nextTarget, currentRank);
 

@@ -81,25 +81,29 @@ namespace ralderix {
 					this.mDataList = JsonUtility.FromJson<ListSaveKey> (content);
 				}else {
 					//New Version
-					this.mDataList = new ListSaveKey ();
-					// Keys and values alternate: "k1,v1,k2,v2" gives two pairs. Neither a key nor
-					// a value can contain a comma.
-					string[] vList = content.Split(new char[]{','});
-					for (int i = 0, size = vList.Length; i < size; i += 2) {
-						int beginKeyIndex = i;
-						int beginValueIndex = i + 1;
-						// With an odd element count, the last key has no value and is dropped.
-						if(beginKeyIndex < size && beginValueIndex < size){
-							SaveKey wData = new SaveKey ().init (vList[beginKeyIndex], vList[beginValueIndex]);
-							this.mDataList.data.Add (wData);
-						}
-					}
-
+					this.mDataList = parseCommaContent (content);
 				}
 			} else {
 				// Nothing stored yet, so start with no pairs.
 				this.mDataList = new ListSaveKey ();
 			}
+		}
+
+		private static ListSaveKey parseCommaContent(string pContent){
+			ListSaveKey vDataList = new ListSaveKey ();
+			// Keys and values alternate: "k1,v1,k2,v2" gives two pairs. Neither a key nor
+			// a value can contain a comma.
+			string[] vList = pContent.Split(new char[]{','});
+			for (int i = 0, size = vList.Length; i < size; i += 2) {
+				int beginKeyIndex = i;
+				int beginValueIndex = i + 1;
+				// With an odd element count, the last key has no value and is dropped.
+				if(beginKeyIndex < size && beginValueIndex < size){
+					SaveKey wData = new SaveKey ().init (vList[beginKeyIndex], vList[beginValueIndex]);
+					vDataList.data.Add (wData);
+				}
+			}
+			return vDataList;
 		}
 
 		/// <summary>
@@ -126,9 +130,9 @@ namespace ralderix {
 		public string getUncryptFullDataContent(IDataEncryption pEnc){
 			string content = this.getFullDataContent ();
 			if (content.Length > 0) {
-				// Parses the stored content as JSON, decrypts each key and value, and joins them
-				// as "key,value," with a comma after every pair.
-				ListSaveKey wData = JsonUtility.FromJson<ListSaveKey> (content);
+				// Reads the stored content in either layout, as loadContent does, decrypts each key
+				// and value, and joins them as "key,value," with a comma after every pair.
+				ListSaveKey wData = content.StartsWith ("{\"data\"") ? JsonUtility.FromJson<ListSaveKey> (content) : parseCommaContent (content);
 				for(int i = 0, size = wData.data.Count; i < size; i++){
 					wData.data [i].a = pEnc.decryptValue (wData.data [i].a);
 					wData.data [i].b = pEnc.decryptValue (wData.data [i].b);

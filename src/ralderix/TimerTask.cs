@@ -10,7 +10,8 @@ public class TimerTask
 {
 	private float mSeconds;
 
-	private float mRemainSeconds;
+	// Counted in double: a float near a day's seconds loses a part of each frame's time.
+	private double mRemainSeconds;
 
 	private Action mOnFinished;
 
@@ -28,7 +29,7 @@ public class TimerTask
 
 	public float getRemainSeconds()
 	{
-		return mRemainSeconds;
+		return (float)mRemainSeconds;
 	}
 
 	public void setRemainSeconds(float pSeconds)
@@ -57,12 +58,12 @@ public class TimerTask
 
 		mRemainSeconds -= pDeltaTime;
 
-		if (mRemainSeconds > 0f)
+		if (mRemainSeconds > 0)
 		{
 			return false;
 		}
 
-		mRemainSeconds = mRepeat ? mRemainSeconds + mSeconds : 0f;
+		mRemainSeconds = mRepeat ? mRemainSeconds + mSeconds : 0;
 
 		if (mOnFinished != null)
 		{

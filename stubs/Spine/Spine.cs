@@ -6,7 +6,7 @@ namespace Spine
 {
 	public class Skin
 	{
-		// Public here: the code reads the runtime's internal field `name` (gaps §5.5).
+		// Public here: the skin panel reads `name`, which the real runtime keeps internal to its own assembly.
 		public string name;
 
 		public Skin(string name)

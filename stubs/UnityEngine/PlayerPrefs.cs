@@ -20,7 +20,7 @@ namespace UnityEngine
 			get
 			{
 				if (sValues == null)
-					sValues = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
+					sValues = File.Exists(path) && new FileInfo(path).Length > 0 ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
 				return sValues;
 			}
 		}

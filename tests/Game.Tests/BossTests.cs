@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using GameServer;
 using IdleDefense;
 using UnityEngine;
@@ -35,17 +34,6 @@ namespace Game.Tests
 			base.Dispose();
 		}
 
-		/// <summary>Steps frames, each with a moment of real time for the requests, until pDone.</summary>
-		static void until(Func<bool> pDone)
-		{
-			for (int i = 0; i < 300 && !pDone(); i++)
-			{
-				FrameDriver.Step();
-				Thread.Sleep(2);
-			}
-			Assert.True(pDone());
-		}
-
 		string read(string pPath)
 		{
 			return find(pPath).GetComponent<Text>().text;
@@ -58,7 +46,7 @@ namespace Game.Tests
 
 		void openBossPanel(int pWave)
 		{
-			GameData.getInstance().getGamePlayGroup().setCurrentWave(pWave);
+			reachWave(pWave);
 			Assert.True(click("Canvas/HUD/Buttons/Challenge"));
 			wait(0.1f);
 		}
@@ -71,11 +59,11 @@ namespace Game.Tests
 			RServer.connected = false;
 			bool done = false;
 			RServer.wbPostScore(ServerHost.EVENT_ID, new ralderix.BigNumberAlpha(pScore, 0), (ok, result) => done = ok);
-			until(() => done);
+			stepUntil(() => done);
 		}
 
 		[Fact]
-		public void LockedBossShowsItsUnlockStageAndDashes()
+		public void lockedBossShowsItsUnlockStageAndDashes()
 		{
 			openBossPanel(0);
 			Assert.Equal("Frost Giant", read(CARD + "2/Name"));
@@ -88,7 +76,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SoloBossShowsHpRewardsAndTickets()
+		public void soloBossShowsHpRewardsAndTickets()
 		{
 			openBossPanel(150);
 			Assert.Equal("Remaining HP 35%", read(CARD + "2/HP"));
@@ -106,7 +94,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FightSpendsATicketAndRefillRefreshesTheCounters()
+		public void fightSpendsATicketAndRefillRefreshesTheCounters()
 		{
 			TicketGroup tickets = GameData.getInstance().getTicketGroup();
 			openBossPanel(50);
@@ -139,7 +127,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LeaderboardShowsRanksAndTiersAndScrollingReusesRows()
+		public void leaderboardShowsRanksAndTiersAndScrollingReusesRows()
 		{
 			for (int i = 1; i <= 11; i++)
 			{
@@ -149,7 +137,7 @@ namespace Game.Tests
 			openBossPanel(0);
 			Assert.True(click("Canvas/Menu/Boss/Leaderboard"));
 			var board = MenuUI.instance.leaderboardPanel;
-			until(() => board.getPlayerInfo(11) != null && board.getRewardOfRank(8).Value != null);
+			stepUntil(() => board.getPlayerInfo(11) != null && board.getRewardOfRank(8).Value != null);
 			wait(0.1f);
 
 			var rows = activeRows<LeaderboardPlayerInfo>("Players");
@@ -206,17 +194,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RewardsAreClaimedThroughTheServer()
+		public void rewardsAreClaimedThroughTheServer()
 		{
 			post("player-a", "Ann", 10);
 			RServer.getDate(null);
-			until(() => RServer.getCurrentTime().HasValue);
+			stepUntil(() => RServer.getCurrentTime().HasValue);
 			GameData.getInstance().onlineEventGroup.initWBEvent(new WBEventDefinition { id_event = ServerHost.EVENT_ID }, DateTime.Now);
 			IdleDefense.Server.WBReward[] rewards = null;
 			RServer.wbGetReward(ServerHost.EVENT_ID, (ok, r) => rewards = r);
-			until(() => rewards != null);
+			stepUntil(() => rewards != null);
 
-			MenuUI.instance.showWorldBossFightEndPopup();
+			MenuUI.instance.showPanel(MenuUI.instance.worldBossFightEndPopup);
 			MenuUI.instance.worldBossFightEndPopup.setRewardsInfo(rewards);
 			wait(0.1f);
 			Assert.Equal((true, false), (shown(END + "RewardsTitle"), shown(END + "TimeOutTitle")));
@@ -224,27 +212,27 @@ namespace Game.Tests
 			Assert.Equal((false, false), (shown(END + "Quit"), shown(END + "TryAgain")));
 
 			Assert.True(click(END + "Claim"));
-			until(() => !shown("Canvas/Menu/WorldBossEnd"));
+			stepUntil(() => !shown("Canvas/Menu/WorldBossEnd"));
 			Assert.False(shown("Canvas/SuperUI/Processing"));
 			Assert.Equal(550, GameData.getInstance().getCurrencyGroup().getGemDisplay().readableValue);
 		}
 
 		[Fact]
-		public void TimeOutOffersTryAgainWhileFightsAreLeft()
+		public void timeOutOffersTryAgainWhileFightsAreLeft()
 		{
 			OnlineEventGroup group = GameData.getInstance().onlineEventGroup;
 			while (group.canFightWB())
 			{
-				MenuUI.instance.showWorldBossFightEndPopup();
+				MenuUI.instance.showPanel(MenuUI.instance.worldBossFightEndPopup);
 				MenuUI.instance.worldBossFightEndPopup.setTimeOutInfo("1.5K");
 				wait(0.1f);
 				Assert.Equal("You did 1.5K DMG\nTry harder next time.", read(END + "Description"));
 				Assert.True(click(END + "TryAgain"));
-				until(() => !shown("Canvas/Menu/WorldBossEnd"));
+				stepUntil(() => !shown("Canvas/Menu/WorldBossEnd"));
 				Assert.Equal(1, GameManager.instance.getCurrentGameMode());
 			}
 
-			MenuUI.instance.showWorldBossFightEndPopup();
+			MenuUI.instance.showPanel(MenuUI.instance.worldBossFightEndPopup);
 			MenuUI.instance.worldBossFightEndPopup.setTimeOutInfo("2K");
 			Assert.False(shown(END + "TryAgain"));
 			Assert.True(click(END + "Quit"));
@@ -253,16 +241,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ClaimWithTheServerDownShowsTheErrorAndReturnsToTheGame()
+		public void claimWithTheServerDownShowsTheErrorAndReturnsToTheGame()
 		{
 			mServer.Stop();
 			GameData.getInstance().onlineEventGroup.initWBEvent(new WBEventDefinition { id_event = ServerHost.EVENT_ID }, DateTime.Now);
 			GameManager.instance.startGame(1);
-			MenuUI.instance.showWorldBossFightEndPopup();
+			MenuUI.instance.showPanel(MenuUI.instance.worldBossFightEndPopup);
 			MenuUI.instance.worldBossFightEndPopup.setRewardsInfo(new IdleDefense.Server.WBReward[0]);
 			wait(0.1f);
 			Assert.True(click(END + "Claim"));
-			until(() => shown("Canvas/SuperUI/ServerError"));
+			stepUntil(() => shown("Canvas/SuperUI/ServerError"));
 			Assert.Equal("CONNECTION ERROR", read("Canvas/SuperUI/ServerError/Title"));
 			Assert.True(click("Canvas/SuperUI/ServerError/Close"));
 			Assert.Equal(0, GameManager.instance.getCurrentGameMode());

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,8 @@ namespace Game.Tests
 		protected EngineTest()
 		{
 			mPrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".prefs");
+			// An empty save file, as a new player may have made, holds no values yet.
+			File.WriteAllText(mPrefsFile, "");
 			Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", mPrefsFile);
 			FrameDriver.Reset();
 		}
@@ -40,6 +43,19 @@ namespace Game.Tests
 				System.Threading.Thread.Sleep(2);
 			}
 			Assert.True(pDone(), "no answer from the server");
+		}
+
+		/// <summary>
+		/// A private field, for state that only code outside this slice (the fight, the tutorial) sets.
+		/// </summary>
+		internal static object field(object pTarget, string pName)
+		{
+			return pTarget.GetType().GetField(pName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pTarget);
+		}
+
+		internal static void set(object pTarget, string pField, object pValue)
+		{
+			pTarget.GetType().GetField(pField, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pTarget, pValue);
 		}
 
 		public virtual void Dispose()

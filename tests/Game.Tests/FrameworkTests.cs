@@ -93,10 +93,9 @@ namespace Game.Tests
 			wSaver.setDataEncryption(wEnc);
 			new Record(wSaver).fill();
 
-			string[] wParts = PlayerPrefs.GetString("save", "").Split(',');
-			Assert.Equal(16, wParts.Length);
-			Assert.Equal("rec.4", wEnc.decryptValue(wParts[8]));
-			Assert.Equal("Ann", wEnc.decryptValue(wParts[9]));
+			Assert.Equal(16, PlayerPrefs.GetString("save", "").Split(',').Length);
+			// The dump decrypts every pair of the compact layout.
+			Assert.Contains(",rec.4,Ann,", wSaver.getUncryptFullDataContent(wEnc));
 
 			restart();
 
@@ -279,6 +278,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aBrokenWaitOrUpdateEndsAtItsBreak()
+		{
+			int wDone = 0, wBroken = 0, wCycles = 0;
+			bool wStop = false;
+			new ScheduledWait() { time = 1f, breakCondition = () => true, onBreak = () => wBroken++, onDone = () => wDone++ }.Run();
+			new ScheduledWait() { time = 1f, breakCondition = () => wStop, onBreak = () => wBroken++, onDone = () => wDone++ }.Run();
+			new ScheduledUpdate() { interval = 1f, breakCondition = () => wStop, onBreak = () => wBroken++, onLateUpdate = () => wCycles++ }.Run();
+			FrameDriver.Run(0.5f);
+			wStop = true;
+			FrameDriver.Run(3f);
+
+			Assert.Equal((0, 3, 0), (wDone, wBroken, wCycles));
+		}
+
+		[Fact]
 		public void observedValueNotifiesOnlyARealChange()
 		{
 			int wChanges = 0;
@@ -416,11 +430,6 @@ namespace Game.Tests
 			FrameDriver.Run(2f);
 
 			Assert.Equal(0, wOwner.calls);
-		}
-
-		internal static object field(object pTarget, string pName)
-		{
-			return pTarget.GetType().GetField(pName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pTarget);
 		}
 	}
 }

@@ -123,11 +123,6 @@ namespace Game.Tests
 			Assert.Equal(wUpdates + 5, wView.GetListItem().Sum(i => ((Row)i).updates));
 		}
 
-		static void set(object pTarget, string pField, object pValue)
-		{
-			pTarget.GetType().GetField(pField, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pTarget, pValue);
-		}
-
 		[Fact]
 		public void toggleButtonSwitchesItsLookAndTheToggledGroups()
 		{

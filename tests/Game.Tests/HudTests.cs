@@ -71,8 +71,9 @@ namespace Game.Tests
 			Assert.False(click(BUTTONS + "Heroes"));
 			Assert.False(click(BUTTONS + "Artifacts"));
 
-			data.tutGroup.startTutorial(2);
-			data.getGamePlayGroup().setCurrentWave(399);
+			setTutorial(2, 1);
+			ralderix.RGame.raiseEvent(new StartTutorialEvent { tutorialId = 2 });
+			reachWave(399);
 
 			Assert.True(click(BUTTONS + "Heroes"));
 			Assert.True(shown("Canvas/Menu/Heroes"));
@@ -96,7 +97,7 @@ namespace Game.Tests
 		{
 			data.getAlliesGroup().getCharacterById(2).collectCard(1000);
 			ralderix.RGame.raiseEvent(new FinishedObjectiveEvent());
-			data.getGamePlayGroup().setCurrentWave(399);
+			reachWave(399);
 			ralderix.RGame.raiseEvent(new EndOfDayEvent { totalDay = 2 });
 			foreach (string button in new[] { "Heroes", "Objectives", "Artifacts", "Store" })
 			{
@@ -106,7 +107,7 @@ namespace Game.Tests
 			click(BUTTONS + "Artifacts");
 			click(BUTTONS + "Store");
 			click(BUTTONS + "Objectives");
-			data.getGamePlayGroup().resetToBegin();
+			ralderix.RGame.raiseEvent(new ResetToBeginEvent());
 			foreach (string button in new[] { "Heroes", "Objectives", "Artifacts", "Store" })
 			{
 				Assert.False(shown(BUTTONS + button + "/Badge"), button);
@@ -129,9 +130,7 @@ namespace Game.Tests
 			Assert.False(shown(BUTTONS + "Store/Badge"));
 
 			// The save says the last day played was yesterday.
-			ralderix.IntegerData lastDay = (ralderix.IntegerData)typeof(PlayTrackingGroup)
-				.GetField("mLastDay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.GetValue(data.playTrackingGroup);
+			ralderix.IntegerData lastDay = (ralderix.IntegerData)field(data.playTrackingGroup, "mLastDay");
 			lastDay.setValue(lastDay.getValue() - 1);
 			data.playTrackingGroup.save();
 			restartScene();
@@ -139,18 +138,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aRunningSessionCrossesMidnightIntoANewDay()
+		{
+			data.dailyOfferGroup.addCharacterBuyCount(0, 5);
+			// The clock reads 23:00, an hour before the daily countdown ends.
+			DateTime now = GameData.now();
+			set(data, "mStartTime", (DateTime)field(data, "mStartTime") + (now.Date.AddHours(23) - now));
+			data.playTrackingGroup.getDailyTimerTask().setRemainSeconds(3600f);
+
+			wait(3600.1f);
+
+			Assert.True(shown(BUTTONS + "Store/Badge"));
+			Assert.Equal(0, data.dailyOfferGroup.getCharacterBuyCount(0));
+			Assert.InRange(data.playTrackingGroup.getDailyTimerTask().getRemainSeconds(), 86399f, 86400f);
+		}
+
+		[Fact]
 		public void theArtifactBadgeIsRaisedOnceHoweverOftenTheStageIsCrossed()
 		{
-			data.getGamePlayGroup().setCurrentWave(399);
+			reachWave(399);
 			click(BUTTONS + "Artifacts");
-			data.getGamePlayGroup().setCurrentWave(409);
+			reachWave(409);
 			Assert.False(shown(BUTTONS + "Artifacts/Badge"));
 		}
 
 		[Fact]
 		public void aSavedStagePastTheThresholdEnablesArtifactsAtTheNextStart()
 		{
-			data.getGamePlayGroup().setCurrentWave(399);
+			reachWave(399);
 			restartScene();
 			Assert.True(click(BUTTONS + "Artifacts"));
 		}
@@ -164,7 +179,7 @@ namespace Game.Tests
 			{
 				// A fresh process has no config yet; it asks for it after the server time.
 				GameConfig.christmasDateEnd = DateTime.MinValue;
-				data.tutGroup.completeTutorial(8);
+				setTutorial(8, 2);
 				restartScene();
 				stepUntil(() => shown("Canvas/Menu/SpecialPackPopup") && GameConfig.christmasDateEnd != DateTime.MinValue);
 				wait(0.1f);
@@ -187,7 +202,7 @@ namespace Game.Tests
 		[Fact]
 		public void theCasinoShortcutShowsAtTheNextPollOnceTutorialEightIsDone()
 		{
-			data.tutGroup.completeTutorial(8);
+			setTutorial(8, 2);
 			Assert.False(shown(SHORTCUTS + "Casino"));
 			wait(30.5f);
 			Assert.True(shown(SHORTCUTS + "Casino"));
@@ -248,7 +263,7 @@ namespace Game.Tests
 			Assert.Equal("Unlock at stage 20", text("Canvas/Menu/Settings/DailyGift/Message"));
 			Assert.False(click("Canvas/Menu/Settings/DailyGift/Open"));
 
-			data.getGamePlayGroup().setCurrentWave(190);
+			reachWave(190);
 			click("Canvas/Menu/Settings/Close");
 			click(BUTTONS + "Settings");
 			wait(0.1f);
@@ -262,7 +277,7 @@ namespace Game.Tests
 		public void popUpHeaderShowsItsHubsRefreshesThemAndItsCloseButtonClosesTheScene()
 		{
 			const string HEADER = "Canvas/Menu/Artifacts/Header/";
-			data.getGamePlayGroup().setCurrentWave(399);
+			reachWave(399);
 			click(BUTTONS + "Artifacts");
 			Assert.Equal("ARTIFACTS", text(HEADER + "Title"));
 			Assert.Equal(2, find(HEADER + "Hubs").transform.childCount);

@@ -41,6 +41,27 @@ namespace Game.Tests
 			FrameDriver.Run(seconds);
 		}
 
+		/// <summary>
+		/// The wave the fight (not in this slice) reached: saved, with the stage change it raises.
+		/// </summary>
+		protected static void reachWave(int pWave)
+		{
+			GamePlayGroup play = GameData.getInstance().getGamePlayGroup();
+			((ralderix.IntegerData)field(play, "mWave")).setValue(pWave);
+			play.save();
+			ralderix.RGame.raiseEvent(new StageChangeEvent { currentStage = LogicGeneral.calcStage(pWave) });
+		}
+
+		/// <summary>
+		/// A tutorial's saved state (1 ready, 2 completed), as the tutorial (not in this slice) keeps it.
+		/// </summary>
+		protected static void setTutorial(int pId, int pState)
+		{
+			TutorialGroup tutorials = GameData.getInstance().tutGroup;
+			((ralderix.IntArrayString)field(tutorials, "mStates")).setValueAt(pId, pState);
+			tutorials.save();
+		}
+
 		void start()
 		{
 			// A new process has not asked the server for its time yet.

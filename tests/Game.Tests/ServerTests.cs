@@ -73,7 +73,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ServerTimeRunsOnFromTheServerDate()
+		public void serverTimeRunsOnFromTheServerDate()
 		{
 			Assert.True(call<bool>(pDone => RServer.getDate(pDone)));
 			var start = RServer.getCurrentTime().Value;
@@ -83,7 +83,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ServerDateIsRetriedWhileTheServerIsDown()
+		public void serverDateIsRetriedWhileTheServerIsDown()
 		{
 			mServer.Stop();
 			int answers = 0;
@@ -97,7 +97,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ConfigKeyValuesReachGameConfig()
+		public void configKeyValuesReachGameConfig()
 		{
 			GameConfig.christmasDateEnd = DateTime.MinValue;
 			Assert.True(call<bool>(pDone => RServer.getDate(pDone)));
@@ -107,7 +107,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LoginGivesEachPlayerHisOwnId()
+		public void loginGivesEachPlayerHisOwnId()
 		{
 			int ann = login("player-a");
 			Assert.True(RServer.connected);
@@ -117,14 +117,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LoginIsRefusedWithoutSignIn()
+		public void loginIsRefusedWithoutSignIn()
 		{
 			Environment.SetEnvironmentVariable("PLAYER_ID", null);
 			Assert.False(call<bool>(pDone => RServer.login(pDone)));
 		}
 
 		[Fact]
-		public void PostedScoresAreRanked()
+		public void postedScoresAreRanked()
 		{
 			login("player-a");
 			var posted = call<WBLeaderboardResult>(pDone => RServer.wbPostScore(ServerHost.EVENT_ID, new ralderix.BigNumberAlpha(1.5, 3), pDone));
@@ -142,7 +142,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CurrentEventAndEventById()
+		public void currentEventAndEventById()
 		{
 			var current = call<WBEventDefinition>(pDone => RServer.wbCheckEvent(pDone));
 			Assert.Equal(ServerHost.EVENT_ID, current.id_event);
@@ -151,7 +151,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RewardsAreClaimedOnce()
+		public void rewardsAreClaimedOnce()
 		{
 			login("player-a");
 			call<WBLeaderboardResult>(pDone => RServer.wbPostScore(ServerHost.EVENT_ID, new ralderix.BigNumberAlpha(1, 2), pDone));
@@ -170,7 +170,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GiftCodeIsRedeemedOnce()
+		public void giftCodeIsRedeemedOnce()
 		{
 			int player = login("player-a");
 			var first = call<(int, RewardWillShow)>(pDone => RServer.useGiftCode(ServerHost.GIFT_CODE, player, (code, reward) => pDone((code, reward))));
@@ -183,7 +183,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CheckConnectionFollowsTheServer()
+		public void checkConnectionFollowsTheServer()
 		{
 			Assert.True(call<bool>(pDone => RServer.checkConnection(pDone)));
 			mServer.Stop();

@@ -23,23 +23,11 @@ namespace Game.Tests
 		public override void Dispose()
 		{
 			GameConfig.serverTime = RServer.getCurrentTime;
-			GameConfig.christmasDateStart = GameConfig.christmasDateEnd = DateTime.MinValue;
 			base.Dispose();
 		}
 
 		[Fact]
-		public void PayingGemsNeedsEnoughGems()
-		{
-			CurrencyGroup currency = mData.getCurrencyGroup();
-			Assert.False(currency.payGem(BigNumberAlpha.Create(CurrencyGroup.START_GEMS + 1)));
-			Assert.Equal(CurrencyGroup.START_GEMS, currency.getGemDisplay().toDouble());
-
-			Assert.True(currency.payGem(BigNumberAlpha.Create(30)));
-			Assert.Equal(CurrencyGroup.START_GEMS - 30, currency.getGemDisplay().toDouble());
-		}
-
-		[Fact]
-		public void CollectingCardsRanksUpAcrossSeveralRanks()
+		public void collectingCardsRanksUpAcrossSeveralRanks()
 		{
 			var events = new List<GameEvent>();
 			RGame.addListener<UnlockNewCharactersEvent>(e => events.Add(e));
@@ -58,31 +46,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DailyOfferPriceGrowsWithCountAndStopsAt20()
-		{
-			int rare = (int)Rarity.RARE;
-			Assert.True(LogicGeneral.calcDailyOfferCosts(rare, 20, 21) > LogicGeneral.calcDailyOfferCosts(rare, 19, 20));
-			Assert.Equal(LogicGeneral.calcDailyOfferCosts(rare, 20, 21), LogicGeneral.calcDailyOfferCosts(rare, 30, 31));
-			Assert.Equal(LogicGeneral.calcDailyOfferCosts(rare, 0, 1) + LogicGeneral.calcDailyOfferCosts(rare, 1, 2),
-				LogicGeneral.calcDailyOfferCosts(rare, 0, 2));
-		}
-
-		[Fact]
-		public void BuyingSkinWithGemsAndEquippingMovesTheMark()
-		{
-			List<SkinData> skins = mData.skinsGroup.GetSkins(1);
-			SkinData gold = skins.Find(s => s.getId() == 102);
-			mData.getCurrencyGroup().addGem(gold.baseData.unlockValue);
-			Assert.True(gold.Buy());
-			gold.Equip();
-
-			Assert.Equal(CurrencyGroup.START_GEMS, mData.getCurrencyGroup().getGemDisplay().toDouble());
-			Assert.Equal(new[] { gold }, skins.FindAll(s => s.equipped));
-			Assert.False(skins.Find(s => s.getId() == 101).equipped);
-		}
-
-		[Fact]
-		public void UsingTicketsAndTheCooldownRefill()
+		public void usingTicketsAndTheCooldownRefill()
 		{
 			TicketGroup tickets = mData.getTicketGroup();
 			Assert.Equal(0f, tickets.getTicketCooldownSeconds());
@@ -101,7 +65,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ShopItemBonusAndExpiryOnlyInsideItsWindow()
+		public void shopItemBonusAndExpiryOnlyInsideItsWindow()
 		{
 			ShopItemData pack = mData.shopItemsGroup.getGemPacks().Find(p => p.bonusAmount > 0);
 			DateTime inside = pack.bonusStart.AddHours(1);
@@ -122,7 +86,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void OfflineGoldGrowsWithWaveAndCalcStage()
+		public void offlineGoldGrowsWithWaveAndCalcStage()
 		{
 			Assert.Equal(1, LogicGeneral.calcStage(9));
 			Assert.Equal(2, LogicGeneral.calcStage(10));
@@ -135,24 +99,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ChristmasWindowComesFromSetKeyValues()
-		{
-			GameConfig.serverTime = () => new DateTime(2030, 12, 14);
-			GameConfig.setKeyValues("[{\"key\":\"christmas_date_start\",\"value\":\"2030-12-15 00:00:00\"},"
-				+ "{\"key\":\"christmas_date_end\",\"value\":\"2030-12-29 00:00:00\"}]");
-			Assert.False(GameConfig.isChristmas());
-
-			GameConfig.serverTime = () => new DateTime(2030, 12, 28);
-			Assert.True(GameConfig.isChristmas());
-			Assert.Equal(86400f, GameConfig.getRemainChristmasSeconds());
-
-			GameConfig.serverTime = () => new DateTime(2030, 12, 29, 0, 0, 1);
-			Assert.False(GameConfig.isChristmas());
-			Assert.True(GameConfig.getRemainChristmasSeconds() <= 0);
-		}
-
-		[Fact]
-		public void StateIsKeptAcrossARestart()
+		public void stateIsKeptAcrossARestart()
 		{
 			mData.getCurrencyGroup().addGem(500);
 			mData.getAlliesGroup().getCharacterById(3).collectCard(6);

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using Billing;
 using GameServer;
-using Host;
 using IdleDefense;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,12 +62,6 @@ namespace Game.Tests
 			return find(pPath).GetComponent<Text>().text;
 		}
 
-		/// <summary>The object at pPath under child pIndex of the grid at pGrid.</summary>
-		GameObject item(string pGrid, int pIndex, string pPath)
-		{
-			return Commands.find(find(pGrid).transform.GetChild(pIndex).gameObject, pPath);
-		}
-
 		bool shown(string pPath)
 		{
 			return find(pPath.TrimEnd('/')).activeInHierarchy;
@@ -96,8 +89,8 @@ namespace Game.Tests
 			wait(0.1f);
 		}
 
-		/// <summary>Counts billing's answers while pAction runs.</summary>
-		static int billingAsks(Action pAction)
+		/// <summary>What the game logs while pAction runs.</summary>
+		static string logOf(Action pAction)
 		{
 			TextWriter console = Console.Out;
 			StringWriter log = new StringWriter();
@@ -110,7 +103,13 @@ namespace Game.Tests
 			{
 				Console.SetOut(console);
 			}
-			return log.ToString().Split("[Billing] purchase").Length - 1;
+			return log.ToString();
+		}
+
+		/// <summary>Counts billing's answers while pAction runs.</summary>
+		static int billingAsks(Action pAction)
+		{
+			return logOf(pAction).Split("[Billing] purchase").Length - 1;
 		}
 
 		static CharacterData offeredHero(int pSlot)
@@ -120,7 +119,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StoreBuildsOverFramesShowsCountdownsAndJumpsToATargetOnce()
+		public void storeBuildsOverFramesShowsCountdownsAndJumpsToATargetOnce()
 		{
 			// Each power-up's stock is its type + 1, so the cards' amounts show the types' order.
 			foreach (int type in new[] { 0, 1, 2, 4 })
@@ -138,9 +137,11 @@ namespace Game.Tests
 			Assert.Equal(4, find(CONTENT + "Chests/Grid").transform.childCount);
 			// Speed, damage, skill and x2 gold, one of each per row.
 			Assert.Equal(new[] { "x1", "x3", "x2", "x5", "x5" },
-				Enumerable.Range(0, 5).Select(i => item(CONTENT + "PowerUps/Grid", i, "Amount").GetComponent<Text>().text));
+				Enumerable.Range(1, 5).Select(i => read(CONTENT + "PowerUps/Grid/PowerUp(Clone)#" + i + "/Amount")));
 			Assert.Equal(5, find(CONTENT + "PowerUps/Grid").transform.childCount);
-			Assert.Equal(2, find(CONTENT + "GoldCards/Grid").transform.childCount);
+			// The one gold card holds 15 minutes of offline gold.
+			Assert.Equal(1, find(CONTENT + "GoldCards/Grid").transform.childCount);
+			Assert.Equal(LogicGeneral.calcOfflineGold(900, 0, false).GetKKKString(), read(CONTENT + "GoldCards/Grid/PowerUp/Amount"));
 			Assert.Equal(3, find(CONTENT + "Gems/Grid").transform.childCount);
 			Assert.Equal("Idle Heroes Arena", read(CONTENT + "Misc/Grid/CrossApp/Name"));
 
@@ -160,10 +161,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PacksShowTheirOfferAndWorkAgainAfterBillingRefuses()
+		public void packsShowTheirOfferAndWorkAgainAfterBillingRefuses()
 		{
 			openStore();
-			Assert.Equal("1500", item(CONTENT + "Gems/Grid", 2, "Amount").GetComponent<Text>().text);
+			Assert.Equal("1500", read(CONTENT + "Gems/Grid/ShopItem(Clone)#2/Amount"));
 
 			const string show = CONTENT + "StarterPack/PackShow/";
 			Assert.Equal("STARTER PACK", read(show + "Name"));
@@ -189,14 +190,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SiloCardOpensThePiggyDealAndReadsMaxAtTheTopLevel()
+		public void siloCardOpensThePiggyDealAndReadsMaxAtTheTopLevel()
 		{
 			openStore();
 			const string silo = CONTENT + "PiggyBank/Grid/ShopItem(Clone)/";
+			Assert.Equal(1, find(CONTENT + "PiggyBank/Grid").transform.childCount);
 			Assert.Equal("1", read(silo + "Level/Value"));
 			Assert.True(click(silo + "BtnBuy"));
 			Assert.True(shown("Canvas/Menu/PiggyDealPopup"));
-			Assert.Equal("PIGGY BANK", read("Canvas/Menu/PiggyDealPopup/Name"));
+			Assert.Equal(("PIGGY BANK", read(silo + "Price")), (read("Canvas/Menu/PiggyDealPopup/Name"), read("Canvas/Menu/PiggyDealPopup/Price")));
 
 			GameData.getInstance().getGamePlayGroup().upgradeSilo(GameConstants.getMaxSiloLevel());
 			Assert.True(click(STORE + "BtnClose"));
@@ -205,7 +207,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void VideoAdGrantsTenGemsForAViewAndGreysAtZero()
+		public void videoAdGrantsTenGemsForAViewAndGreysAtZero()
 		{
 			FreeData.remainingViewAd = 1;
 			openStore();
@@ -217,7 +219,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void HeroCardsRankUpThroughTheAnimationCostMoreAndLockAtTwenty()
+		public void heroCardsRankUpThroughTheAnimationCostMoreAndLockAtTwenty()
 		{
 			setGems(100000);
 			CharacterData hero = offeredHero(0);
@@ -229,8 +231,10 @@ namespace Game.Tests
 			int price1 = int.Parse(read(HERO + "BtnOption1/Price"));
 			int price10 = int.Parse(read(HERO + "BtnOption2/Price"));
 
-			Assert.True(click(HERO + "BtnOption2"));
+			Assert.Contains("total_gem_spent_to_offer total_gem=" + price10 + "\n", logOf(() => click(HERO + "BtnOption2")));
 			Assert.Equal(100000 - price10, gems());
+			wait(0.1f);
+			Assert.Equal(GameData.getInstance().getCurrencyGroup().getGemDisplay().GetKKKString(), read(STORE + "GemHub/Amount"));
 			Assert.True(hero.getCurrentRank() > rank);
 			Assert.Equal(Math.Max(1, rank).ToString(), read(HERO + "Info/Rank"));
 			wait(20);
@@ -243,7 +247,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TooFewGemsForHeroCardsSendsThePlayerToTheGemStore()
+		public void tooFewGemsForHeroCardsSendsThePlayerToTheGemStore()
 		{
 			setGems(0);
 			GameData.getInstance().dailyOfferGroup.addCharacterBuyCount(1, 15);
@@ -261,55 +265,56 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RewardCharacterGrantsFreeCardsAndClosesAfterTheAnimation()
+		public void rewardCharacterGrantsFreeCardsAndClosesAfterTheAnimation()
 		{
 			CharacterData archer = GameData.getInstance().getAlliesGroup().getCharacterById(2);
 			// As reward code does.
 			MenuUI.instance.showPurchaseCharacterPopup(archer, -1);
-			MenuUI.instance.purchaseCharacterPopup.rewardCharacter(3);
-			Assert.Equal(2, archer.getCurrentRank());
+			MenuUI.instance.purchaseCharacterPopup.rewardCharacter(12);
+			Assert.Equal(3, archer.getCurrentRank());
 			Assert.False(shown(HERO + "BtnOption1"));
 			Assert.Equal(50, gems());
 			wait(3);
 			Assert.True(shown(HERO));
 			wait(10);
 			Assert.False(shown(HERO));
-			Assert.Equal("2", read(HERO + "Info/Rank"));
+			// The animation ranks up as the data does, 0 to 2 to 3, and keeps rank 3's bonus.
+			Assert.Equal(("3", "+200%"), (read(HERO + "Info/Rank"), read(HERO + "Info/RankUp/Atk")));
 		}
 
 		[Fact]
-		public void SkinsAreListedGreyWithoutGemsAndBoughtWithGemsThenEquipped()
+		public void skinsAreListedGreyWithoutGemsAndBoughtWithGemsThenEquipped()
 		{
 			const string grid = SKINS + "Grid";
 			openStore();
 			Assert.True(click(CONTENT + "Skins/Grid/Skin/BtnOpen"));
 			wait(0.1f);
 			Assert.Equal(new[] { "Knight", "Golden Knight", "Santa Knight", "Nutcracker Knight" },
-				Enumerable.Range(0, 4).Select(i => item(grid, i, "Name").GetComponent<Text>().text));
-			Assert.True(item(grid, 0, "Equipped").activeSelf);
+				new[] { "Skin", "Skin(Clone)", "Skin(Clone)#2", "Skin(Clone)#3" }.Select(s => read(grid + "/" + s + "/Name")));
+			Assert.True(shown(grid + "/Skin/Equipped"));
 			Assert.Equal("EQUIP", read(SKINS + "BtnBuy/Label"));
 			Assert.False(click(SKINS + "BtnBuy"));
 
-			Assert.True(Commands.click(item(grid, 2, ""), "BtnSelect"));
+			Assert.True(click(grid + "/Skin(Clone)#2/BtnSelect"));
 			Assert.StartsWith("End in: ", read(SKINS + "Countdown"));
-			Assert.True(Commands.click(item(grid, 1, ""), "BtnSelect"));
+			Assert.True(click(grid + "/Skin(Clone)/BtnSelect"));
 			Assert.Equal("200", read(SKINS + "Cost/Value"));
 			Assert.Equal("BUY", read(SKINS + "BtnBuy/Label"));
 			Assert.False(shown(SKINS + "Countdown"));
 			Assert.False(click(SKINS + "BtnBuy"));
 
 			setGems(500);
-			Assert.True(Commands.click(item(grid, 0, ""), "BtnSelect"));
-			Assert.True(Commands.click(item(grid, 1, ""), "BtnSelect"));
+			Assert.True(click(grid + "/Skin/BtnSelect"));
+			Assert.True(click(grid + "/Skin(Clone)/BtnSelect"));
 			Assert.True(click(SKINS + "BtnBuy"));
 			Assert.Equal(300, gems());
-			Assert.True(item(grid, 1, "Equipped").activeSelf);
-			Assert.False(item(grid, 0, "Equipped").activeSelf);
+			Assert.True(shown(grid + "/Skin(Clone)/Equipped"));
+			Assert.False(shown(grid + "/Skin/Equipped"));
 			Assert.False(shown(SKINS + "Cost"));
 		}
 
 		[Fact]
-		public void ChristmasSkinOutOfSeasonReadsCommingSoonOrExpired()
+		public void christmasSkinOutOfSeasonReadsCommingSoonOrExpired()
 		{
 			CharacterData knight = GameData.getInstance().getAlliesGroup().getCharacterById(1);
 			DateTime now = RServer.getCurrentTime().Value;
@@ -317,34 +322,40 @@ namespace Game.Tests
 			GameConfig.christmasDateEnd = now.AddDays(2);
 			MenuUI.instance.showSkinManagerPanel(knight);
 			wait(0.1f);
-			Assert.True(Commands.click(item(SKINS + "Grid", 2, ""), "BtnSelect"));
+			Assert.True(click(SKINS + "Grid/Skin(Clone)#2/BtnSelect"));
 			Assert.Equal("Comming soon", read(SKINS + "Countdown"));
 			Assert.False(click(SKINS + "BtnBuy"));
 
 			GameConfig.christmasDateStart = now.AddDays(-2);
 			GameConfig.christmasDateEnd = now.AddDays(-1);
-			Assert.True(Commands.click(item(SKINS + "Grid", 3, ""), "BtnSelect"));
+			Assert.True(click(SKINS + "Grid/Skin(Clone)#3/BtnSelect"));
 			Assert.Equal("Expired", read(SKINS + "Countdown"));
 			Assert.False(click(SKINS + "BtnBuy"));
 		}
 
 		[Fact]
-		public void Skin108OpensLimitedPack4AndIsUnlockedOncePaid()
+		public void skin108OpensLimitedPack4AndIsUnlockedOncePaid()
 		{
 			openStore();
 			// The fourth Christmas card is the Snow Mage's: it opens the mage's skins.
-			Assert.True(Commands.click(item(CONTENT + "Skins/Grid", 3, ""), "BtnOpen"));
+			Assert.True(click(CONTENT + "Skins/Grid/Skin(Clone)#3/BtnOpen"));
 			wait(0.1f);
-			Assert.Equal("Winter Mage", item(SKINS + "Grid", 1, "Name").GetComponent<Text>().text);
-			Assert.True(Commands.click(item(SKINS + "Grid", 1, ""), "BtnSelect"));
+			Assert.Equal("Winter Mage", read(SKINS + "Grid/Skin(Clone)/Name"));
+			Assert.True(click(SKINS + "Grid/Skin(Clone)/BtnSelect"));
 			Assert.True(click(SKINS + "BtnBuy"));
 			wait(0.1f);
 			Assert.True(shown(SKINS));
 			Assert.Equal("WINTER BUNDLE", read("Canvas/Menu/SpecialPackPopup/Name"));
 
+			ShopPackageData pack = GameData.getInstance().shopItemsGroup.getLimitedPackById(4);
+			int purchased = 0, packEvents = 0;
+			ralderix.RGame.addListener<PurchasedShopItemEvent>(e => purchased += e.itemData == pack ? 1 : 0);
+			pack.onPurchasedEvent += () => packEvents++;
 			BillingService.answerPaid = true;
 			Assert.True(click("Canvas/Menu/SpecialPackPopup/BtnBuy"));
-			Assert.False(item(SKINS + "Grid", 1, "Lock").activeSelf);
+			Assert.False(shown(SKINS + "Grid/Skin(Clone)/Lock"));
+			// Granted once: both events, and the one-time pack is gone.
+			Assert.Equal((1, 1, true), (purchased, packEvents, pack.outOfDeal()));
 		}
 	}
 }

@@ -103,8 +103,6 @@ public static class BaseData
 				rewardType = 7, rewardAmount = 1, rewardId = 108, limit = 1 },
 			new ShopItemData(5) { idName = 5, iconName = "silo_1", iapPackage = "idledefense.silo1", displayPrice = "$1.99",
 				siloUpgrade = true, rewardType = 8, rewardAmount = 1 },
-			new ShopItemData(6) { idName = 6, iconName = "silo_2", iapPackage = "idledefense.silo2", displayPrice = "$3.99",
-				siloUpgrade = true, rewardType = 8, rewardAmount = 2 },
 			new ShopPackageData(10) { idName = 10, iconName = "pack_starter", iapPackage = "idledefense.starter", displayPrice = "$1.99",
 				storeNonDiscountPrice = "$5.99", isOnSale = true, rewardType = 1, rewardAmount = 500, limit = 1,
 				bonusStart = start, bonusEnd = end, bonusRewards = { new RewardWillShow(14, 60, 4, 0), new RewardWillShow(2, 10, 3, 0) } },
@@ -112,12 +110,12 @@ public static class BaseData
 	}
 
 	/// <summary>
-	/// { id, type, minutes }: speed, skill, damage, gold cards of 15 and 60 minutes, x2 gold 1 h and 8 h.
+	/// { id, type, minutes }: speed, skill, damage, the gold card of 15 minutes, x2 gold 1 h and 8 h.
 	/// </summary>
 	public static readonly int[][] POWER_UPS =
 	{
 		new[] { 1, 0, 15 }, new[] { 2, 1, 15 }, new[] { 3, 2, 15 }, new[] { 4, 3, 15 },
-		new[] { 5, 3, 60 }, new[] { 6, 4, 60 }, new[] { 7, 4, 480 },
+		new[] { 6, 4, 60 }, new[] { 7, 4, 480 },
 	};
 
 	public static readonly ItemAtt[] ITEMS =

@@ -26,7 +26,7 @@ public class EndOfDayEvent : GameEvent
 }
 
 /// <summary>
-/// The stage of the current wave changed (GamePlayGroup.setCurrentWave).
+/// The stage of the current wave changed (raised by the fight, not in this slice).
 /// </summary>
 public class StageChangeEvent : GameEvent
 {
@@ -34,7 +34,7 @@ public class StageChangeEvent : GameEvent
 }
 
 /// <summary>
-/// A tutorial became ready (TutorialGroup.startTutorial).
+/// A tutorial became ready (raised by the tutorial, not in this slice).
 /// </summary>
 public class StartTutorialEvent : GameEvent
 {
@@ -56,7 +56,7 @@ public class FinishedObjectiveEvent : GameEvent
 }
 
 /// <summary>
-/// The player reset to the beginning (GamePlayGroup.resetToBegin).
+/// The player reset to the beginning (raised by the reset, not in this slice).
 /// </summary>
 public class ResetToBeginEvent : GameEvent
 {
@@ -75,10 +75,6 @@ public class ItemNotificationEvent : GameEvent
 public class PurchasedShopItemEvent : GameEvent
 {
 	public ShopItemData itemData;
-
-	public PurchasedShopItemEvent()
-	{
-	}
 
 	public PurchasedShopItemEvent(ShopItemData pItemData)
 	{

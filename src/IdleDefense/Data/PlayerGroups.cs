@@ -31,25 +31,6 @@ public class TutorialGroup : DataGroup
 	{
 		return mStates.getValueAt(pId) == COMPLETED;
 	}
-
-	/// <summary>
-	/// Marks a not-started tutorial ready and raises StartTutorialEvent.
-	/// </summary>
-	public void startTutorial(int pId)
-	{
-		if (mStates.getValueAt(pId) == 0)
-		{
-			mStates.setValueAt(pId, READY);
-			save();
-			RGame.raiseEvent(new StartTutorialEvent { tutorialId = pId });
-		}
-	}
-
-	public void completeTutorial(int pId)
-	{
-		mStates.setValueAt(pId, COMPLETED);
-		save();
-	}
 }
 
 /// <summary>
@@ -76,31 +57,6 @@ public class GamePlayGroup : DataGroup
 	public int getCurrentWave() { return mWave.getValue(); }
 
 	public int getSiloLevel() { return mSiloLevel.getValue(); }
-
-	/// <summary>
-	/// Raises StageChangeEvent when the wave lands in another stage.
-	/// </summary>
-	public void setCurrentWave(int pWave)
-	{
-		int oldStage = LogicGeneral.calcStage(getCurrentWave());
-		mWave.setValue(pWave);
-		save();
-		int stage = LogicGeneral.calcStage(pWave);
-		if (stage != oldStage)
-		{
-			RGame.raiseEvent(new StageChangeEvent { currentStage = stage });
-		}
-	}
-
-	/// <summary>
-	/// Back to wave 0, one more reset; raises ResetToBeginEvent.
-	/// </summary>
-	public void resetToBegin()
-	{
-		mResetTime.addValue(1);
-		setCurrentWave(0);
-		RGame.raiseEvent(new ResetToBeginEvent());
-	}
 
 	public void upgradeSilo(int pLevels)
 	{

@@ -60,7 +60,6 @@ public static class Lang
 		{ 3, "Chest of Gems" },
 		{ 4, "Winter Bundle" },
 		{ 5, "Piggy Bank" },
-		{ 6, "Golden Piggy Bank" },
 		{ 10, "Starter Pack" },
 	};
 

@@ -37,7 +37,7 @@ namespace IdleDefense
 		void refresh()
 		{
 			if (mData.getPowerUpType() == TYPE_GOLD_CARD)
-				mTxtAmount.text = mStorePanel.offlineGold15m.ToString();
+				mTxtAmount.text = mStorePanel.offlineGold15m.GetKKKString();
 			else
 				mTxtAmount.text = "x" + mData.getQuantityInStock();
 		}

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 namespace IdleDefense
 {
 	/// <summary>
-	/// One currency's icon and amount in a header. The slice keeps no runes or crystals, so those
-	/// hubs read 0.
+	/// One currency's icon and amount in a header. Once created it follows its amount every frame,
+	/// as the HUD's CurrencyView does. The slice keeps no runes or crystals, so those hubs read 0.
 	/// </summary>
 	public class CurrencyHub : MonoBehaviour
 	{
@@ -41,6 +41,11 @@ namespace IdleDefense
 		public void refresh()
 		{
 			mTxtAmount.text = mAmount == null ? "0" : mAmount();
+		}
+
+		void Update()
+		{
+			if (mAmount != null) refresh();
 		}
 
 		void create(string pIcon, Func<string> pAmount)

@@ -29,14 +29,5 @@ namespace IdleDefense
 			refillTicketPopup.setInfo(pTicketGroup, pOnRefilled);
 			showPanel(refillTicketPopup);
 		}
-
-		/// <summary>
-		/// The end of a world-boss fight shows the popup, then fills it with setRewardsInfo or
-		/// setTimeOutInfo.
-		/// </summary>
-		public void showWorldBossFightEndPopup()
-		{
-			showPanel(worldBossFightEndPopup);
-		}
 	}
 }

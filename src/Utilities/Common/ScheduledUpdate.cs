@@ -65,6 +65,7 @@ namespace Utilities.Common
                             onBreak();
                         }
                         Kill();
+                        yield break;
                     }
 
                     yield return null;
@@ -111,6 +112,7 @@ namespace Utilities.Common
                         onBreak();
                     }
                     Kill();
+                    yield break;
                 }
 
                 if (interval == 0)
@@ -131,6 +133,7 @@ namespace Utilities.Common
                         onBreak();
                     }
                     Kill();
+                    yield break;
                 }
 
                 if (onLateUpdate != null)

@@ -64,6 +64,7 @@ namespace Utilities.Common
                 if (breakCondition != null && breakCondition())
                 {
                     Kill();
+                    yield break;
                 }
 
                 yield return null;
@@ -97,6 +98,7 @@ namespace Utilities.Common
                     onBreak();
                 }
                 Kill();
+                yield break;
             }
 
             if (time == 0)
@@ -117,6 +119,7 @@ namespace Utilities.Common
                     onBreak();
                 }
                 Kill();
+                yield break;
             }
             progress = 1;
 
