@@ -93,8 +93,6 @@ namespace Host
 			set(view, "scrollView", scroll);
 			set(view, "container", scroll.content);
 			set(view, "mask", mask);
-			// Not 1, so that a one-row list is not skipped as unchanged.
-			set(view, "total", 0);
 			return scroll.content;
 		}
 

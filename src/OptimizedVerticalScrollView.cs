@@ -43,9 +43,8 @@ public class OptimizedVerticalScrollView : MonoBehaviour
 
     public virtual void Initialize(int pTotalItems)
     {
-        // A second call with the same count does nothing. With the field starting at 1, a one-item
-        // call is skipped too.
-        if (pTotalItems == this.total)
+        // A second call with the same count does nothing; the first call always builds.
+        if (pTotalItems == this.total && this.mOptimizedTotal > 0)
         {
             return;
         }
@@ -75,12 +74,12 @@ public class OptimizedVerticalScrollView : MonoBehaviour
         this.mPrefabSizeX = itemSize.x + spacing;
         // Height is rows times (item height + spacing). For example, 10 items at 3 per row with
         // 100px items and 10 spacing give 4 rows and 440px.
-        this.container.sizeDelta = new Vector2(itemSize.x * totalCellOnRow, mPrefabSizeY * Mathf.CeilToInt(this.total * 1f / totalCellOnRow));
+        this.container.sizeDelta = new Vector2(mPrefabSizeX * totalCellOnRow, mPrefabSizeY * Mathf.CeilToInt(this.total * 1f / totalCellOnRow));
         this.mHalftSizeContainer = this.container.rect.size.y * 0.5f;
         // Rows that fit in the mask, rounded up, times columns. For example, a 450px mask with
         // 110px rows gives 5 rows.
         this.mTotalVisible = Mathf.CeilToInt(mMaskRect.rect.size.y / mPrefabSizeY) * totalCellOnRow;
-        this.mTotalBuffer = this.mTotalBuffer * totalCellOnRow;
+        this.mTotalBuffer = 2 * totalCellOnRow;
         this.mOffsetVec = Vector3.down;
         // Centre of the first row, half an item below the container's top edge.
         this.mStartPos = this.container.anchoredPosition3D - this.mOffsetVec * this.mHalftSizeContainer + this.mOffsetVec * (itemSize.y * 0.5f);

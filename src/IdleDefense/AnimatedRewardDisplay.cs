@@ -89,6 +89,7 @@ namespace IdleDefense
 				LeanTween.cancel(mLeanId);
 				mImgBloom.color = Color.white;
 				StopCoroutine(mCoroutine);
+				mIsBussy = false;
 			}
 			if (mRankUpParticle != null)
 			{

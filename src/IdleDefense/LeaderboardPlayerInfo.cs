@@ -78,9 +78,7 @@ namespace IdleDefense
             }
 
            var playerInfo = mLeaderboardPanel.getPlayerInfo(mIndex);
-            if(playerInfo != null) {
-                setInfo(playerInfo);
-            }
+            setInfo(playerInfo);
         }
     }
 }

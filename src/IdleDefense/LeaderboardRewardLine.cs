@@ -125,7 +125,7 @@ namespace IdleDefense
 
                     // Only the tier matching the player's current reward group is highlighted, and
                     // every other row clears its highlight.
-                    if(GameData.getInstance().onlineEventGroup.curWbPlayerRank.id_reward_group == rankReward.Key) {
+                    if(GameData.getInstance().onlineEventGroup.curWbPlayerRank?.id_reward_group == rankReward.Key) {
                         mHightLight.gameObject.SetActive(true);
                     } else {
                         mHightLight.gameObject.SetActive(false);

@@ -24,9 +24,11 @@ namespace IdleDefense
 
         public void create(BigPopUpScene pScene,Sprite pHeaderIcon, string pHeaderTitle)
         {
-            // create replaces the list. Hubs added before it stay in the scene but are no longer
-            // refreshed.
-            mCurrencyHubList = new List<CurrencyHub>();
+            // Hubs added before create are kept and refreshed with the rest.
+            if(mCurrencyHubList == null)
+            {
+                mCurrencyHubList = new List<CurrencyHub>();
+            }
 
             // Each call to create adds another listener to the close button.
             buttonClose.onClick.AddListener(() => { pScene.OnClosePopUp(); });

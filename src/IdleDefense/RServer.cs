@@ -442,10 +442,10 @@ namespace IdleDefense{
                             pOnGetReward.Raise(3, null);
                         }
                     }else{
-                        pOnGetReward.Raise(e.breakPoint, null);
+                        pOnGetReward.Raise(e.breakPoint != 0 ? e.breakPoint : 3, null);
                     }
                 }catch{
-                    pOnGetReward.Raise(e.breakPoint, null);
+                    pOnGetReward.Raise(e.breakPoint != 0 ? e.breakPoint : 3, null);
                 }
             });
         }
@@ -517,6 +517,7 @@ namespace IdleDefense{
             request.Send();
             WaitUtil.Start(() => {
                 handleResponse(request, onResponsed, pEncryptOut);
+                request.Dispose();
             }, () => { return request.isDone; });
         }
 

@@ -69,9 +69,9 @@ namespace IdleDefense
                 mBtnFightDisable.SetActive(!mCanFight);
 
                 string remainTime = ralderix.Utils.FormatTimeHHMMss(mBossInfo.getSecondsTilReset(), true);
-                // The same countdown is labelled "End in" while fightable and "Start in"
-                // otherwise.
-                mTxtTimer.text = string.Format(mCanFight ? "End in: {0}" : "Start in: {0}", remainTime);
+                // The same countdown is labelled "End in" while the boss can be fought and "Start in"
+                // otherwise, whatever the tickets.
+                mTxtTimer.text = string.Format(mBossInfo.isCanFight() ? "End in: {0}" : "Start in: {0}", remainTime);
 
                 yield return oneSecond;
             }

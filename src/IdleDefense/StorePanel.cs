@@ -117,7 +117,7 @@ namespace IdleDefense
                 return;
 
             // Target 0 (daily offers) takes the same path as no target: the content goes back to y
-            // 0 at once, without waiting for creation.
+            // 0 at once, without waiting for creation, and the target is cleared there.
             if (mTargetedStore > 0)
             {
                 reachedStore = false;
@@ -127,6 +127,7 @@ namespace IdleDefense
             else
             {
                 mContentRect.SetY(0);
+                mTargetedStore = -1;
                 reachedStore = true;
             }
 

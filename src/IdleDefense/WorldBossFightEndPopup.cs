@@ -79,6 +79,7 @@ namespace IdleDefense
                 }
                 else
                 {
+                    SuperUI.instance.showProcessingLayer(false);
                     // A failed claim drops to startGame(0), the same way quitting does.
                     SuperUI.instance.showServerErrorPopup("Couldn't connect to server!", () =>
                     {

@@ -58,6 +58,7 @@ public abstract class ValueArrayString<T> : FunData
 			}
 
 			setDataChanged(true);
+			return true;
 		}
 
 		return false;

@@ -29,7 +29,7 @@ namespace UnityEngine.Networking
 	}
 
 	// Send() finishes the request before it returns; isError means no answer (an HTTP error code is not one).
-	public class UnityWebRequest
+	public class UnityWebRequest : IDisposable
 	{
 		static readonly HttpClient sClient = new HttpClient();
 		WWWForm mForm;
@@ -63,5 +63,8 @@ namespace UnityEngine.Networking
 			}
 			isDone = true;
 		}
+
+		// The answer is already read; only the form is let go.
+		public void Dispose() { mForm = null; }
 	}
 }

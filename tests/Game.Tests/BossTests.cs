@@ -251,6 +251,7 @@ namespace Game.Tests
 			wait(0.1f);
 			Assert.True(click(END + "Claim"));
 			stepUntil(() => shown("Canvas/SuperUI/ServerError"));
+			Assert.False(shown("Canvas/SuperUI/Processing"));
 			Assert.Equal("CONNECTION ERROR", read("Canvas/SuperUI/ServerError/Title"));
 			Assert.True(click("Canvas/SuperUI/ServerError/Close"));
 			Assert.Equal(0, GameManager.instance.getCurrentGameMode());

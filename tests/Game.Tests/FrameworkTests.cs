@@ -283,12 +283,14 @@ namespace Game.Tests
 			bool wStop = false;
 			new ScheduledWait() { time = 1f, breakCondition = () => true, onBreak = () => wBroken++, onDone = () => wDone++ }.Run();
 			new ScheduledWait() { time = 1f, breakCondition = () => wStop, onBreak = () => wBroken++, onDone = () => wDone++ }.Run();
+			new ScheduledWait() { time = 1f, needDetail = true, breakCondition = () => wStop, onBreak = () => wBroken++, onDone = () => wDone++ }.Run();
 			new ScheduledUpdate() { interval = 1f, breakCondition = () => wStop, onBreak = () => wBroken++, onLateUpdate = () => wCycles++ }.Run();
+			new ScheduledUpdate() { interval = 1f, needDetail = true, breakCondition = () => true, onBreak = () => wBroken++, onLateUpdate = () => wCycles++ }.Run();
 			FrameDriver.Run(0.5f);
 			wStop = true;
 			FrameDriver.Run(3f);
 
-			Assert.Equal((0, 3, 0), (wDone, wBroken, wCycles));
+			Assert.Equal((0, 5, 0), (wDone, wBroken, wCycles));
 		}
 
 		[Fact]

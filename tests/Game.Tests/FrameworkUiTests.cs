@@ -92,6 +92,17 @@ namespace Game.Tests
 				// Row centres start at 1050 (half of 20 rows of 110, less half a row).
 				Assert.Equal(1050f - 7 * 110f, ((RectTransform)pItems[2].transform).anchoredPosition.y, 3);
 			}
+
+			/// <summary>
+			/// With two cells a row, every rebuild holds 3 visible rows and 2 buffer rows: 10 views.
+			/// </summary>
+			public void checkTwoColumns(MonoBehaviour pView, System.Action<int> pInitialize)
+			{
+				pView.GetType().GetField("totalCellOnRow").SetValue(pView, 2);
+				pInitialize(30);
+				pInitialize(40);
+				Assert.Equal(10, Enumerable.Range(0, container.childCount).Count(i => container.GetChild(i).gameObject.activeSelf));
+			}
 		}
 
 		[Fact]
@@ -100,9 +111,13 @@ namespace Game.Tests
 			ScrollScene wScene = new ScrollScene();
 			OptimizedVerticalScrollView wView = wScene.attach<OptimizedVerticalScrollView>();
 
+			// The first call builds even a one-item list.
+			wView.Initialize(1);
+			Assert.Single(wView.GetListItem(), i => i.gameObject.activeSelf);
 			wView.Initialize(20);
 
 			wScene.check(wView.GetListItem());
+			wScene.checkTwoColumns(wView, wView.Initialize);
 		}
 
 		[Fact]
@@ -110,9 +125,10 @@ namespace Game.Tests
 		{
 			ScrollScene wScene = new ScrollScene();
 			Utilities.Components.OptimizedVerticalScrollView wView = wScene.attach<Utilities.Components.OptimizedVerticalScrollView>();
+			// Start builds the configured total.
+			wView.total = 20;
 			FrameDriver.Step();
 
-			wView.Initialize(20);
 			wScene.check(wView.GetListItem());
 
 			int[] wBefore = wScene.shown(wView.GetListItem());
@@ -120,6 +136,7 @@ namespace Game.Tests
 			wView.RefreshVisible();
 			Assert.Equal(wBefore, wScene.shown(wView.GetListItem()));
 			Assert.Equal(wUpdates + 5, wView.GetListItem().Sum(i => ((Row)i).updates));
+			wScene.checkTwoColumns(wView, pCount => wView.Initialize(pCount));
 		}
 
 		[Fact]

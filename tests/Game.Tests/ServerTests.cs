@@ -177,9 +177,9 @@ namespace Game.Tests
 			Assert.Equal(0, first.Item1);
 			Assert.NotNull(first.Item2);
 			var again = call<(int, RewardWillShow)>(pDone => RServer.useGiftCode(ServerHost.GIFT_CODE, player, (code, reward) => pDone((code, reward))));
-			Assert.Null(again.Item2);
+			Assert.Equal((3, null), again);
 			var unknown = call<(int, RewardWillShow)>(pDone => RServer.useGiftCode("NO-SUCH-CODE", player, (code, reward) => pDone((code, reward))));
-			Assert.Null(unknown.Item2);
+			Assert.Equal((3, null), unknown);
 		}
 
 		[Fact]

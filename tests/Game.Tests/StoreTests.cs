@@ -158,6 +158,16 @@ namespace Game.Tests
 			Assert.True(click(STORE + "BtnClose"));
 			openStore();
 			Assert.Equal(0f, contentY());
+
+			// A new day targets the daily offers; that target is used by the next open, so a later
+			// one is taken.
+			ralderix.RGame.raiseEvent(new EndOfDayEvent { totalDay = 2 });
+			Assert.True(click(STORE + "BtnClose"));
+			openStore();
+			Assert.True(click(STORE + "BtnClose"));
+			MenuUI.instance.storePanel.setTargetStore(StorePanel.REGION_SKIN, false);
+			openStore();
+			Assert.Equal(5600f, contentY());
 		}
 
 		[Fact]

@@ -63,6 +63,10 @@ namespace Utilities.Common
 
                 if (breakCondition != null && breakCondition())
                 {
+                    if (onBreak != null)
+                    {
+                        onBreak();
+                    }
                     Kill();
                     yield break;
                 }

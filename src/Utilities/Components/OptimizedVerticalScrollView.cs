@@ -46,7 +46,7 @@ namespace Utilities.Components
         {
             scrollView.verticalScrollbar.onValueChanged.AddListener(ScrollBarChanged);
 
-            Initialize(total);
+            Initialize(total, true);
         }
 
         public virtual void Initialize(int pTotalItems, bool pForce = false)
@@ -87,7 +87,7 @@ namespace Utilities.Components
             // This is rounded up to whole rows. A 500-high mask with 110-high rows gives 5 rows,
             // times cells per row.
             mTotalVisible = Mathf.CeilToInt(mMaskRect.rect.size.y / mPrefabSizeY) * totalCellOnRow;
-            mTotalBuffer *= totalCellOnRow;
+            mTotalBuffer = 2 * totalCellOnRow;
     
             mOffsetVec = Vector3.down;
             // The first row's centre starts half the container up from its anchor, then half an

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Utilities.Inspector
 {
-    [System.AttributeUsage(System.AttributeTargets.Property, Inherited = true)]
+    [System.AttributeUsage(System.AttributeTargets.Field, Inherited = true)]
     public class CommentAttribute : PropertyAttribute
     {
         public readonly GUIContent content;
@@ -19,7 +19,7 @@ namespace Utilities.Inspector
     
     }
 
-    [System.AttributeUsage(System.AttributeTargets.Property)]
+    [System.AttributeUsage(System.AttributeTargets.Field)]
     public class InspectorButtonAttribute : PropertyAttribute
     {
         /// <summary>
