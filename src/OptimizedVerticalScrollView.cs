@@ -123,22 +123,22 @@ public class OptimizedVerticalScrollView : MonoBehaviour
 
         // Views form a ring. View k always shows a data index equal to k modulo the pool size, so
         // only the indexes change, not the order.
-        int b = begin % this.mOptimizedTotal;
-        int startID = begin;
-        for (int a = b; a < this.mOptimizedTotal; a++)
+        int loopIndexHead = begin % this.mOptimizedTotal;
+        int indexActual = begin;
+        for (int i = loopIndexHead; i < this.mOptimizedTotal; i++)
         {
-            MoveItemByIndex(this.mListItemRect[a], startID);
-            mListItem[a].UpdateContent(startID);
+            MoveItemByIndex(this.mListItemRect[i], indexActual);
+            mListItem[i].UpdateContent(indexActual);
 
-            startID++;
+            indexActual++;
         }
 
-        for (int i = 0; i < b; i++)
+        for (int i = 0; i < loopIndexHead; i++)
         {
-            MoveItemByIndex(this.mListItemRect[i], startID);
-            mListItem[i].UpdateContent(startID);
+            MoveItemByIndex(this.mListItemRect[i], indexActual);
+            mListItem[i].UpdateContent(indexActual);
 
-            startID++;
+            indexActual++;
         }
     }
 

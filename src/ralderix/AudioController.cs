@@ -54,9 +54,9 @@ public class AudioController
 
 		for (int i = 0; i < mAudioPlayers.Length; i++)
 		{
-			MyAudioSource at = mAudioPlayers[i];
+			MyAudioSource source = mAudioPlayers[i];
 
-			if (at.canPlay(pClip))
+			if (source.canPlay(pClip))
 			{
 				player = mAudioPlayers[i];
 

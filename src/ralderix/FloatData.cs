@@ -4,7 +4,7 @@ public class FloatData : FunData
 {
 	private float mValue;
 
-	private float mDefaulValue;
+	private float mDefaultValue;
 	
 	public FloatData(int pId) : this(pId, 0.0f)
 	{
@@ -12,7 +12,7 @@ public class FloatData : FunData
 
 	public FloatData(int pId, float pDefaultValue) : base(pId)
 	{
-		mDefaulValue = pDefaultValue;
+		mDefaultValue = pDefaultValue;
 		setValue(pDefaultValue);
 		// Setting a non-zero default marks the value changed. Clearing the flag keeps an untouched
 		// value from being written.
@@ -54,7 +54,7 @@ public class FloatData : FunData
 
 	public override void resetData()
 	{
-		setValue(mDefaulValue);
+		setValue(mDefaultValue);
 	}
 
 	public static FloatData create(int pId)

@@ -65,8 +65,7 @@ namespace ralderix {
 				this.mDataList = new ListSaveKey ();
 				this.mRootGroup.save ();
 			}
-			string content = string.Empty;
-			content = this.mDataList.formatContent ();
+			string content = this.mDataList.formatContent ();
 			this.saveTextContent (content);
 		}
 

@@ -11,7 +11,7 @@ namespace ralderix{
 		private T mCurrentItem;
 		private Action<Slot<T>, T, bool> mOnSlotItemChanged;
 		private bool isEntered;
-		private bool intendExist;
+		private bool mIntendExit;
 		public Slot(){
 		}
 
@@ -25,11 +25,11 @@ namespace ralderix{
 
 		public virtual void OnPointerEnter (PointerEventData eventData) {
 			this.isEntered = true;
-			this.intendExist = false;
+			this.mIntendExit = false;
 		}
 
 		public virtual void OnPointerExit (PointerEventData eventData) {
-			this.intendExist = true;
+			this.mIntendExit = true;
 		}
 
 		private void Update () {
@@ -41,10 +41,10 @@ namespace ralderix{
             }
             // A pointer exit takes effect after the drop check, so a release in the same frame as
             // the exit still drops on this slot.
-            if (intendExist)
+            if (mIntendExit)
             {
                 isEntered = false;
-                intendExist = false;
+                mIntendExit = false;
             }
 		}
 

@@ -14,9 +14,9 @@ public static class Utils
 	public static string FormatTimeHHMMss(float pSeconds, bool pFixedHours = false)
 	{
 		int total = System.Math.Max(0, (int)System.Math.Floor(pSeconds));
-		int hours = total / 3600;
-		int minutes = total / 60 % 60;
-		int seconds = total % 60;
+		int hours = total / TimeUtils.SECONDS_PER_HOUR;
+		int minutes = total / TimeUtils.SECONDS_PER_MINUTE % TimeUtils.MINUTES_PER_HOUR;
+		int seconds = total % TimeUtils.SECONDS_PER_MINUTE;
 
 		if (hours > 0 || pFixedHours)
 		{
@@ -31,11 +31,11 @@ public static class Utils
 	/// </summary>
 	public static string FormatTimeDayHHMMss(float pSeconds, bool pFixedHours = false)
 	{
-		int days = System.Math.Max(0, (int)System.Math.Floor(pSeconds)) / 86400;
+		int days = System.Math.Max(0, (int)System.Math.Floor(pSeconds)) / TimeUtils.SECONDS_PER_DAY;
 
 		if (days > 0)
 		{
-			return string.Format("{0}d {1}", days, FormatTimeHHMMss(pSeconds - days * 86400, true));
+			return string.Format("{0}d {1}", days, FormatTimeHHMMss(pSeconds - days * TimeUtils.SECONDS_PER_DAY, true));
 		}
 
 		return FormatTimeHHMMss(pSeconds, pFixedHours);

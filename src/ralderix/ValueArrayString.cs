@@ -124,12 +124,12 @@ public abstract class ValueArrayString<T> : FunData
 	{
 		if (pSaveString != null && pSaveString.Length > 0)
 		{
-			string[] s = pSaveString.Split(',');
+			string[] values = pSaveString.Split(',');
 	
 			mValueList.Clear();
-			for (int i = 0; i < s.Length; i++)
+			for (int i = 0; i < values.Length; i++)
 			{
-				mValueList.Add(parserValue(s[i]));
+				mValueList.Add(parserValue(values[i]));
 			}
 		}
 	}
