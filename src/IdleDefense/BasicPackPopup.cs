@@ -65,7 +65,7 @@ namespace IdleDefense
 
 				foreach (var bonus in mPackData.bonusRewards)
 				{
-					if (bonus.rewardType == 14 && bonus.rewardId == 4)
+					if (bonus.rewardType == LogicGeneral.REWARD_TIMED_POWER_UP && bonus.rewardId == 4)
 					{
 						// Amounts 60 and 480 select the 1-hour and 8-hour icons; any other amount
 						// leaves the mark hidden.
@@ -178,7 +178,7 @@ namespace IdleDefense
 			mProcessing = false;
 			if (pSuccessed)
 			{
-				if (mPackData.rewardType == 1)
+				if (mPackData.rewardType == LogicGeneral.REWARD_GEM)
 				{
 					RFirebaseManager.LogEvent(string.Format("total_buy_gem_pack_{0}", mPackData.getId()), false, true);
 					CanvasFX.playGemFX(mPackIcon.transform.position, mPackData.getAmount(mCurrentSeverTime).ToString());

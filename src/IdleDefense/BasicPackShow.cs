@@ -128,7 +128,7 @@ namespace IdleDefense
 
 				foreach (var bonus in mBasicPackData.bonusRewards)
 				{
-					if (bonus.rewardType == 14 && bonus.rewardId == 4)
+					if (bonus.rewardType == LogicGeneral.REWARD_TIMED_POWER_UP && bonus.rewardId == 4)
 					{
 						if (bonus.rewardAmount == 60f)
 						{
@@ -203,7 +203,7 @@ namespace IdleDefense
 				SuperUI.instance.showProcessingLayer(false);
 			}
 			mProcessing = false;
-			if (pSuccessed && mBasicPackData.rewardType == 1)
+			if (pSuccessed && mBasicPackData.rewardType == LogicGeneral.REWARD_GEM)
 			{
 				// The shown amount includes the bonus when hasBonus is set, e.g. 100 plus a bonus
 				// of 20 shows 120.

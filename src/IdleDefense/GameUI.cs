@@ -602,7 +602,7 @@ namespace IdleDefense
 
         private void BtnRecommentAd_Pressed()
         {
-            mMenuUI.storePanel.setTargetStore(5, false);
+            mMenuUI.storePanel.setTargetStore(StorePanel.REGION_MISC, false);
             mMenuUI.showStorePanel();
             btnRecommendAd.transform.parent.SetActive(false);
             DateTime? now = serverTime;
@@ -617,7 +617,7 @@ namespace IdleDefense
 
         private void BtnChristmas_Pressed()
         {
-            mMenuUI.storePanel.setTargetStore(7, true);
+            mMenuUI.storePanel.setTargetStore(StorePanel.REGION_SKIN, true);
             mMenuUI.showStorePanel();
             btnChristmas.SetActive(false);
             RFirebaseManager.LogEvent("use_christmas_shortcut_icon", false, true);
@@ -637,24 +637,24 @@ namespace IdleDefense
                 {
                     // Stays 3600 on the first-run branch, so the next check comes one hour after
                     // the stamp is set.
-                    int hourElapsed = 3600;
+                    int secondsToNextCheck = TimeUtils.SECONDS_PER_HOUR;
 
                     //Update rewarded times
-                    DateTime lastTimeGaveSpinReward = DateTime.MinValue;
-                    if (DateTime.TryParse(FreeData.lastTimeAddViewAd, out lastTimeGaveSpinReward))
+                    DateTime lastTimeAddViewAd = DateTime.MinValue;
+                    if (DateTime.TryParse(FreeData.lastTimeAddViewAd, out lastTimeAddViewAd))
                     {
-                        int numberHour = 3600;
-                        double secondsDif = (serverTime.Value - lastTimeGaveSpinReward).TotalSeconds;
+                        int numberHour = TimeUtils.SECONDS_PER_HOUR;
+                        double secondsDif = (serverTime.Value - lastTimeAddViewAd).TotalSeconds;
                         // Integer hours since the last refill. The cast applies to secondsDif
                         // before the division, so fractions of an hour are dropped. Example: 7500
                         // s gives 2.
-                        int numberOfMultiple = (int)secondsDif / numberHour;
-                        if (numberOfMultiple > 0)
+                        int hoursElapsed = (int)secondsDif / numberHour;
+                        if (hoursElapsed > 0)
                         {
                             int currentChances = FreeData.remainingViewAd;
                             // Each whole hour adds 3 chances, capped at 5. Example: 1 left plus 2
                             // hours gives 1 + 6 = 7, stored as 5.
-                            currentChances += numberOfMultiple * 3;
+                            currentChances += hoursElapsed * 3;
                             currentChances = currentChances > 5 ? 5 : currentChances;
                             FreeData.remainingViewAd = currentChances;
                             // The refill stamp moves to the current server time. The next refill
@@ -662,7 +662,7 @@ namespace IdleDefense
                             FreeData.lastTimeAddViewAd = serverTime.Value.ToString();
                             // Seconds left until the current hour completes, used as the next poll
                             // delay. Example: 7500 % 3600 = 300, so the wait is 3300 s.
-                            hourElapsed = numberHour - ((int)secondsDif % numberHour);
+                            secondsToNextCheck = numberHour - ((int)secondsDif % numberHour);
                         }
                         else
                         {
@@ -670,7 +670,7 @@ namespace IdleDefense
                             // 1200 s elapsed gives 2400 s. A server time earlier than the stamp
                             // makes secondsDif negative, so the wait comes out longer than an
                             // hour.
-                            hourElapsed = numberHour - (int)secondsDif;
+                            secondsToNextCheck = numberHour - (int)secondsDif;
                         }
                     }
                     else
@@ -707,7 +707,7 @@ namespace IdleDefense
 
                     // Tutorials 0 and 1 must both be complete and the server time must be known.
                     // Otherwise the default 30 s poll is kept.
-                    waitTime = hourElapsed;
+                    waitTime = secondsToNextCheck;
                 }
             }
 
@@ -776,8 +776,7 @@ namespace IdleDefense
                     {
                         // The free chest counts as available once its countdown is within 2 s,
                         // which covers the gap until the next poll.
-                        int quantity = mGameData.rewardGroup.getFreeChestCoutdownSeconds() <= 2.0f ? 1 : 0;
-                        gold = quantity;
+                        gold = mGameData.rewardGroup.getFreeChestCoutdownSeconds() <= 2.0f ? 1 : 0;
                     }
 
                     if (gold > 0 || crate > 0 || golden > 0 || obsidian > 0)
@@ -785,7 +784,7 @@ namespace IdleDefense
                         showNoti = true;
                         showStoreNotification(showNoti);
 
-                        mMenuUI.storePanel.setTargetStore(1, false);
+                        mMenuUI.storePanel.setTargetStore(StorePanel.REGION_CHEST, false);
                     }
                 }
             }
@@ -859,8 +858,7 @@ namespace IdleDefense
         {
             showHeroNotification(true);
 
-            GameData gd = mGameData;
-            gd.objectiveGroup.checkAchievements(3);
+            mGameData.objectiveGroup.checkAchievements(3);
         }
 
         private void onFinishedObjecitve(FinishedObjectiveEvent e)
@@ -884,7 +882,7 @@ namespace IdleDefense
             if (e.totalDay == 1) return;
 
             showStoreNotification(true);
-            mMenuUI.storePanel.setTargetStore(0, false);
+            mMenuUI.storePanel.setTargetStore(StorePanel.REGION_DAILY_OFFER, false);
 
             // Each new day after the first allows the Christmas popup again.
             mGameData.playTrackingGroup.dontShowChristmasPopupAgain = false;

@@ -113,12 +113,12 @@ namespace IdleDefense
                     // An empty reward list leaves the container shown with no icons.
                     for (int j = 0; j < rankReward.Value.Count; j++)
                     {
-                        var wbRewardIcon = rankReward.Value[j];
+                        var wbReward = rankReward.Value[j];
 
                         var rewardIcon = mImgRewardIcons.Obtain(mRewardsContain, null);
                         rewardIcon.gameObject.gameObject.SetActive(true);
 
-                        rewardIcon.setIcon(LogicGeneral.getRewardIcon(wbRewardIcon.reward_type, wbRewardIcon.reward_id), wbRewardIcon.reward_amount.ToString("#"));
+                        rewardIcon.setIcon(LogicGeneral.getRewardIcon(wbReward.reward_type, wbReward.reward_id), wbReward.reward_amount.ToString("#"));
                     }
 
                     mRewardsContain.SetActive(true);

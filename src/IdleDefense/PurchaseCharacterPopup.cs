@@ -144,12 +144,12 @@ namespace IdleDefense
             mPBtnOption1 = new PriceButton(mBtnOption1, btnOption1_Pressed, () =>
              {
                  hidePanel();
-                 MenuUI.instance.storePanel.moveToStore(3);
+                 MenuUI.instance.storePanel.moveToStore(StorePanel.REGION_GEM);
              });
             mPBtnOption2 = new PriceButton(mBtnOption2, btnOption2_Pressed, () =>
               {
                   hidePanel();
-                  MenuUI.instance.storePanel.moveToStore(3);
+                  MenuUI.instance.storePanel.moveToStore(StorePanel.REGION_GEM);
               });
         }
 
@@ -321,7 +321,7 @@ namespace IdleDefense
 
                 mTxtBarValue.text = formatRank(currentRank);
                 updateProgress(0, nextTarget);
-                // Cards used to finish this rank. In the example, 5 - 3 = 2, leaving 8.
+                // Cards used to finish this rank, e.g. 3 of 5 collected uses 2 more.
                 quantity -= nextTarget - currentCollected;
                 currentCollected = 0;
                 nextTarget = mCharacterData.getNextTargetOfRank(currentRank);
@@ -366,8 +366,8 @@ namespace IdleDefense
             SoundManager.PlayUISFX(SoundsCollection.KEY.card_rank_up);
             if (mImgIconBloom != null)
             {
-                int leanId2 = FXController.SingleHightLight(mImgIconBloom, 0.5f, null);
-                mLeanIds.Add(leanId2);
+                int iconBloomLeanId = FXController.SingleHightLight(mImgIconBloom, 0.5f, null);
+                mLeanIds.Add(iconBloomLeanId);
             }
             mRankUpInfo.SetActive(true);
             mTxtDescription.SetActive(false);

@@ -177,7 +177,7 @@ namespace IdleDefense
             mProcessing = false;
             if (!pSuccessed)
                 return;
-            if (mShopItem.rewardType == 1)
+            if (mShopItem.rewardType == LogicGeneral.REWARD_GEM)
             {
                 float rewardAmount = mShopItem.rewardAmount;
                 // The gem effect shows the base amount plus any bonus.

@@ -198,12 +198,12 @@ namespace IdleDefense
         {
             for (int i = 0; i < mPowersUp.Count; i++)
             {
-                PowerUpData cp = mPowersUp[i].getData();
-                if (cp.getPowerUpType() == 0)
+                PowerUpData powerUpData = mPowersUp[i].getData();
+                if (powerUpData.getPowerUpType() == 0)
                 {
-                    if (cp.getQuantityInStock() == 0)
+                    if (powerUpData.getQuantityInStock() == 0)
                     {
-                        cp.addToStock(1);
+                        powerUpData.addToStock(1);
                     }
                     return mPowersUp[i];
                 }
@@ -299,20 +299,20 @@ namespace IdleDefense
             float viewPortHeight = mContentRect.parent.GetComponent<RectTransform>().rect.height;
             // Largest scroll offset, e.g. content 3000 with viewport 1200 gives 1800. A box nearer
             // the bottom is clamped to this so the view does not scroll past the end.
-            float minContenRectPosY = contentHeight - viewPortHeight;
+            float maxContentRectPosY = contentHeight - viewPortHeight;
 
             float targetPos = -(match.anchoredPosition.y);
 
-            if (targetPos > minContenRectPosY)
+            if (targetPos > maxContentRectPosY)
             {
-                targetPos = minContenRectPosY;
+                targetPos = maxContentRectPosY;
             }
 
             float from = mContentRect. anchoredPosition.y;
             float to = targetPos;
             // Duration in seconds at 4000 units per second, e.g. a 2000-unit move takes 0.5 s.
-            float percent = Math.Abs(to - from) / 4000;
-            LeanTween.value(from, to, percent).setOnUpdate((float val) =>
+            float duration = Math.Abs(to - from) / 4000;
+            LeanTween.value(from, to, duration).setOnUpdate((float val) =>
             {
                 mContentRect.SetY(val);
                 // Stops ScrollRect inertia on each step so it does not fight the tween.
@@ -659,15 +659,15 @@ namespace IdleDefense
 
             float contentHeight = mContentRect.rect.height;
             float viewPortHeight = mContentRect.parent.GetComponent<RectTransform>().rect.height;
-            float minContenRectPosY = contentHeight - viewPortHeight;
+            float maxContentRectPosY = contentHeight - viewPortHeight;
 
             // Sections below the top have a negative anchored y, e.g. a box at -1500 needs content
             // y 1500.
             float targetPos = -(match.anchoredPosition.y);
 
-            if (targetPos > minContenRectPosY)
+            if (targetPos > maxContentRectPosY)
             {
-                targetPos = minContenRectPosY;
+                targetPos = maxContentRectPosY;
             }
 
             // Jumps straight to the section instead of tweening, as it runs on open.

@@ -62,7 +62,7 @@ namespace IdleDefense
             {
                 RFirebaseManager.LogEvent("watch_ad_in_shop");
                 // The 10 granted here matches the 10 shown in the description and the FX.
-                LogicGeneral.collectRewardsFixedFX(1, 10, -1, false);
+                LogicGeneral.collectRewardsFixedFX(LogicGeneral.REWARD_GEM, 10, -1, false);
                 CanvasFX.playGemMinimalFX(mImgIcon.transform.position, 10.ToString());
 
                 FreeData.remainingViewAd--;
